@@ -1,0 +1,37 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class Float : MonoBehaviour {
+	private Transform tf;
+	private Rigidbody rb;
+	
+	public virtual void Awake () {
+		tf = transform;
+		rb = rigidbody;
+	}
+	
+	public virtual void FixedUpdate () {
+		RaycastHit hit;
+		
+		// Only layer 19 is hit.
+		float COL_MASK = Mathf.Pow(2, 19);
+		
+		// The ray starts 10 above and reaches 20, checking 10 above to 10 below.
+		if (Physics.Raycast(tf.position + new Vector3(0, 10, 0), -Vector3.up, out hit, 20, (int)COL_MASK)) {
+			float terrainY = hit.point.y;
+			
+			// Force grows with height above the ground, ten times the gap.
+			float distance = (tf.position.y - terrainY) * 10;
+			
+			rb.AddForce(new Vector3(0, distance, 0));
+			
+			print(distance);
+		}
+	}
+	
+	public virtual void Main () 
+	{
+		
+	}
+}

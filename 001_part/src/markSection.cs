@@ -1,0 +1,26 @@
+using UnityEngine;
+
+[System.Serializable]
+public class markSection 
+{
+	public Vector3	pos;
+	public Vector3	normal;
+	public Vector4	tangent;
+	public Vector3	posl;
+	public Vector3	posr;
+	public float	intensity;
+	public int lastIndex;
+	
+	/// <summary>
+	/// lastIndex and intensity stay 0 here. Only slots below numMarks are read, and AddSkidMark
+	/// writes them first.
+	/// </summary>
+	public markSection () 
+	{
+		pos = Vector3.zero;
+		normal = Vector3.zero;
+		tangent = Vector4.zero;
+		posl = Vector3.zero;
+		posr = Vector3.zero;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class BattleCenter : MonoBehaviour {
+	public bool FixedFloor = true;
+
+	void Start () {
+	
+	}
+	
+}

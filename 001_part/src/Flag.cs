@@ -24,6 +24,73 @@ public partial class Flag : MonoBehaviour
 	public Material carriedMaterial;
 	public GameObject trailFX;
 	private float cUpForGrabs = 0;
+	public virtual void Awake()
+	{
+		g = (Game)FindObjectOfType(typeof(Game));
+		tf = transform;
+		// The pose the flag starts in is its home, where drop(false) returns it.
+		startTrans = dupTrans(tf);
+	}
+
+	/// <summary>
+	/// The car now carries the flag: LateUpdate makes it follow the car. Its collider stays off
+	/// until FixedUpdate turns it back on after 30 seconds.
+	/// </summary>
+	public virtual void attachTo(Car car)
+	{
+		ownerCar = car;
+		attachedToCar = true;
+		attachedToBase = false;
+		cUpForGrabs = 0;
+		((Component)this).collider.enabled = false;
+		showCarried(true);
+	}
+
+	/// <summary>
+	/// A captured flag is parked at the base. Its collider is on, but Car.grabFlag refuses it while
+	/// attachedToBase, until the next drop.
+	/// </summary>
+	public virtual void attachTo(GameObject @base)
+	{
+		ownerCar = null;
+		attachedToCar = false;
+		attachedToBase = true;
+		winTransObj = @base;
+		winTrans = @base.transform;
+		tf.position = winTrans.position;
+		tf.rotation = winTrans.rotation;
+		((Component)this).collider.enabled = true;
+		showCarried(false);
+	}
+
+	/// <summary>
+	/// Frees the flag from its car or base. inPlace (a carrier killed or leaving, the battle
+	/// over) leaves it lying where it is, up for grabs; otherwise (a new round) it goes home.
+	/// </summary>
+	public virtual void drop(bool inPlace)
+	{
+		ownerCar = null;
+		attachedToCar = false;
+		attachedToBase = false;
+		cUpForGrabs = 0;
+		((Component)this).collider.enabled = true;
+		if(!inPlace)
+		{
+			tf.position = startTrans.position;
+			tf.rotation = startTrans.rotation;
+		}
+		showCarried(false);
+	}
+
+	private void showCarried(bool carried)
+	{
+		Material mat = carried ? carriedMaterial : defaultMaterial;
+		if(((Component)this).renderer && mat)
+			((Component)this).renderer.material = mat;
+		if(trailFX)
+			trailFX.SetActive(carried);
+	}
+
 	public virtual void updateStartPos()
 	{
 		this.startTrans.position = tf.position;

@@ -1,0 +1,147 @@
+// The levels, built in code as Unity would load them from scenes: only the objects, names, tags and
+// inspector values that their scripts look up, with blank placeholder art (empty renderers, silent clips).
+// Order: the menus up to Game.offsetLevelNum, then the play levels in Game.levelNames order.
+using System;
+using UnityEngine;
+
+public static class Levels
+{
+    public static void Register()
+    {
+        Host.RegisterLevel("Splash", Splash);
+        Host.RegisterLevel("Garage", Garage);
+        Host.RegisterLevel("BioDome", BioDome);
+    }
+
+    // ---- building helpers ----
+    static GameObject Obj(string name, Transform parent, Vector3 localPos, params Type[] components)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.parent = parent;
+        go.transform.localPosition = localPos;
+        foreach (var t in components) go.AddComponent(t);
+        return go;
+    }
+    static GameObject Visual(string name, Transform parent, Vector3 localPos) { return Obj(name, parent, localPos, typeof(MeshRenderer)); }
+    static TextMesh Label(string name, Transform parent, Vector3 localPos)
+    {
+        return Obj(name, parent, localPos, typeof(MeshRenderer), typeof(TextMesh)).GetComponent<TextMesh>();
+    }
+    static GameObject Box(string name, Transform parent, Vector3 localPos, Vector3 size, bool trigger)
+    {
+        var go = Obj(name, parent, localPos, typeof(MeshRenderer), typeof(BoxCollider));
+        var box = go.GetComponent<BoxCollider>();
+        box.size = size;
+        box.isTrigger = trigger;
+        return go;
+    }
+    static AudioClip Clip(string name) { return new AudioClip { name = name }; }
+
+    /// <summary>The main camera with the CarCam and the HUD children that Game and Car look up.</summary>
+    static CarCam MainCamera()
+    {
+        var cam = Obj("Main Camera", null, new Vector3(0, 5, -10), typeof(Camera), typeof(AudioListener), typeof(CarCam));
+        cam.tag = "MainCamera";
+        var t = cam.transform;
+        var speedometer = Visual("speedometer", t, new Vector3(0.8f, -0.5f, 2));
+        var turbometer = Visual("Turbometer", speedometer.transform, Vector3.zero);
+        Visual("TurbometerBubbles", turbometer.transform, Vector3.zero);
+        var bar = Visual("HealthBar", t, new Vector3(-0.8f, -0.5f, 2));
+        Visual("HealthGreen", bar.transform, Vector3.zero);
+        Label("txt_rank", t, new Vector3(0.8f, 0.5f, 2));
+        Label("txt_staticInfo", t, new Vector3(0, 0.3f, 2));
+        Visual("screen_finish", t, new Vector3(0, -3, 2));
+        Visual("screen_finish_completed", t, new Vector3(0, -3, 2));
+        return cam.GetComponent<CarCam>();
+    }
+
+    /// <summary>The race car prefab: body, wheels and their collider template, gun, nametag, health bar, sounds, skidmarks.</summary>
+    static Car CarPrefab(Transform spawnPos)
+    {
+        var skid = Host.Prefab("Skidmarks");
+        skid.AddComponent<MeshFilter>(); skid.AddComponent<MeshRenderer>(); skid.AddComponent<Skidmarks>();
+        Obj("SkidSmoke", skid.transform, Vector3.zero, typeof(ParticleEmitter));
+        var skidmarks = skid.GetComponent<Skidmarks>();
+
+        var root = Host.Prefab("Car");
+        var t = root.transform;
+        var rb = root.AddComponent<Rigidbody>();
+        rb.mass = 1000;
+        var body = root.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 0.75f, 0);
+        body.size = new Vector3(2, 1.5f, 4);
+        var car = root.AddComponent<Car>();
+        var sound = root.AddComponent<SoundController>();
+        root.AddComponent<CrashController>();
+
+        Visual("BodyMesh", Visual("Body", t, Vector3.zero).transform, Vector3.zero);
+        Visual("GunVis", Visual("gun", t, new Vector3(0, 1.5f, 0)).transform, Vector3.zero);
+        Obj("Nametag", t, new Vector3(0, 2.5f, 0), typeof(MeshRenderer), typeof(TextMesh), typeof(Nametag));
+        var bar = Obj("HealthBar", t, new Vector3(0, 3, 0), typeof(MeshRenderer), typeof(Healthbar));
+        Visual("HealthGreen", bar.transform, Vector3.zero);
+        car.TailLightL = Obj("TailLightL", t, new Vector3(-0.7f, 0.8f, -2), typeof(Light)).GetComponent<Light>();
+        car.TailLightR = Obj("TailLightR", t, new Vector3(0.7f, 0.8f, -2), typeof(Light)).GetComponent<Light>();
+        car.TurboDust = Visual("TurboDust", t, new Vector3(0, 0.3f, -2.2f));
+        Visual("Dust", car.TurboDust.transform, Vector3.zero);
+
+        GameObject Wheel(string name, float x, float z)
+        {
+            var w = Visual(name, t, new Vector3(x, 0.4f, z));
+            Visual(name + "Tire", w.transform, Vector3.zero);
+            return w;
+        }
+        car.WheelFL = Wheel("WheelFL", -0.9f, 1.4f);
+        car.WheelFR = Wheel("WheelFR", 0.9f, 1.4f);
+        car.WheelBL = Wheel("WheelBL", -0.9f, -1.4f);
+        car.WheelBR = Wheel("WheelBR", 0.9f, -1.4f);
+        car.frontWheels = new[] { car.WheelFL.transform, car.WheelFR.transform };
+        car.rearWheels = new[] { car.WheelBL.transform, car.WheelBR.transform };
+        var template = Obj("WheelColliderTemplate", t, Vector3.zero, typeof(WheelCollider));
+        template.SetActive(false);
+        car.wheelCollider = template.GetComponent<WheelCollider>();
+        car.wheelCollider.radius = 0.4f;
+        car.wheelCollider.suspensionDistance = 0.2f;
+
+        car.spawnPos = spawnPos;
+        car.skidmarks_Street = car.skidmarks_Dirt = car.skidmarks_Snow = skidmarks;
+        car.snd_Splash = Clip("snd_Splash"); car.snd_Explode = Clip("snd_Explode"); car.snd_Jump = Clip("snd_Jump");
+        car.snd_Boost = Clip("snd_Boost"); car.snd_ThrustPowerdown = Clip("snd_ThrustPowerdown"); car.snd_Ignition = Clip("snd_Ignition");
+
+        sound.car = car;
+        sound.engineReg = new[] { Clip("engine0"), Clip("engine1"), Clip("engine2") };
+        sound.windClip = Clip("wind"); sound.waterClip = Clip("water");
+        sound.crashSnd1 = sound.crashSnd2 = sound.crashSnd3 = sound.crashSnd4 = sound.crashSnd5 =
+            sound.crashSnd6 = sound.crashSnd7 = sound.crashSnd8 = sound.crashSnd9 = Clip("crash");
+        sound.skidSound_Street = Clip("skidStreet"); sound.skidSound_Dirt = Clip("skidDirt"); sound.skidSound_Snow = Clip("skidSnow");
+        return car;
+    }
+
+    // ---- the levels ----
+    static void Splash()
+    {
+        Obj("Main Camera", null, Vector3.zero, typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
+    }
+
+    static void Garage()
+    {
+        Obj("Main Camera", null, Vector3.zero, typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
+    }
+
+    /// <summary>BioDome, offline: the car starts at dbcarpos and races along a straight track (z 0 to 300) to the FinishBox.</summary>
+    static void BioDome()
+    {
+        Box("ground", null, new Vector3(0, -0.5f, 150), new Vector3(2000, 1, 2000), false);
+        Box("road", null, new Vector3(0, -0.5f, 150), new Vector3(20, 1, 360), false).layer = LayerMask.NameToLayer("Collider_Road");
+        var dbcarpos = Obj("dbcarpos", null, Vector3.zero);
+        var finish = Box("FinishBox", null, new Vector3(0, 2, 300), new Vector3(40, 8, 4), true);
+        finish.AddComponent<AudioSource>();
+        finish.AddComponent<FinishBox>().finishSnd = Clip("finish");
+        Label("infoTxt", null, new Vector3(0, 3, 5));
+        Label("clockTxt", null, new Vector3(0, 4, 5));
+        MainCamera();
+
+        var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
+        game.dbCar = CarPrefab(dbcarpos.transform);
+        game.assignMultiplayerMode = "race";
+    }
+}

@@ -1,0 +1,104 @@
+// Stands in for the MiniJSON asset (MiniJSON.Json): the same two calls, with the parsing and
+// writing handed on to System.Text.Json.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+
+namespace MiniJSON
+{
+	public static class Json
+	{
+		/// <summary>
+		/// Parses JSON text: an object gives a Dictionary&lt;string, object&gt;, an array a List&lt;object&gt;,
+		/// an integral number a long and any other number a double. Null or malformed text gives null.
+		/// </summary>
+		public static object Deserialize(string json)
+		{
+			if (json == null) return null;
+			try
+			{
+				using (JsonDocument doc = JsonDocument.Parse(json))
+					return ToObject(doc.RootElement);
+			}
+			catch (JsonException)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Writes dictionaries as objects, other collections as arrays, strings, bools, numbers and
+		/// null as themselves, and anything else as its ToString() text.
+		/// </summary>
+		public static string Serialize(object obj)
+		{
+			using (MemoryStream stream = new MemoryStream())
+			{
+				using (Utf8JsonWriter writer = new Utf8JsonWriter(stream))
+					Write(writer, obj);
+				return Encoding.UTF8.GetString(stream.ToArray());
+			}
+		}
+
+		private static object ToObject(JsonElement e)
+		{
+			switch (e.ValueKind)
+			{
+				case JsonValueKind.Object:
+					Dictionary<string, object> dict = new Dictionary<string, object>();
+					foreach (JsonProperty p in e.EnumerateObject()) dict[p.Name] = ToObject(p.Value);
+					return dict;
+				case JsonValueKind.Array:
+					List<object> list = new List<object>();
+					foreach (JsonElement item in e.EnumerateArray()) list.Add(ToObject(item));
+					return list;
+				case JsonValueKind.String:
+					return e.GetString();
+				case JsonValueKind.Number:
+					long l;
+					if (e.TryGetInt64(out l)) return l;
+					return e.GetDouble();
+				case JsonValueKind.True:
+					return true;
+				case JsonValueKind.False:
+					return false;
+				default:
+					return null;
+			}
+		}
+
+		private static void Write(Utf8JsonWriter w, object obj)
+		{
+			if (obj == null) w.WriteNullValue();
+			else if (obj is string || obj is char) w.WriteStringValue(obj.ToString());
+			else if (obj is bool) w.WriteBooleanValue((bool)obj);
+			else if (obj is IDictionary)
+			{
+				w.WriteStartObject();
+				foreach (DictionaryEntry entry in (IDictionary)obj)
+				{
+					w.WritePropertyName(entry.Key.ToString());
+					Write(w, entry.Value);
+				}
+				w.WriteEndObject();
+			}
+			else if (obj is IEnumerable)
+			{
+				w.WriteStartArray();
+				foreach (object item in (IEnumerable)obj) Write(w, item);
+				w.WriteEndArray();
+			}
+			else if (obj is float) w.WriteNumberValue((float)obj);
+			else if (obj is double) w.WriteNumberValue((double)obj);
+			else if (obj is decimal) w.WriteNumberValue((decimal)obj);
+			else if (obj is ulong) w.WriteNumberValue((ulong)obj);
+			else if (obj is int || obj is long || obj is uint || obj is short || obj is ushort || obj is byte || obj is sbyte)
+				w.WriteNumberValue(Convert.ToInt64(obj, CultureInfo.InvariantCulture));
+			else w.WriteStringValue(obj.ToString());
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The offline race level as the Player loads it.</summary>
+public class BioDomeTests
+{
+    internal static Runner Load(string level, StringWriter log)
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "carcombat-tests");
+        var runner = new Runner(log);
+        runner.Start(level);
+        return runner;
+    }
+
+    [Fact]
+    public void BioDomeStartsTheOfflineRaceWithThePlayerAtDbcarpos()
+    {
+        var log = new StringWriter();
+        var runner = Load("BioDome", log);
+        runner.Execute("frames 50");
+        var g = Object.FindObjectOfType<Game>();
+        Assert.Equal("race", g.mode);
+        Assert.Equal("race", Game.multiplayerMode);
+        Assert.True(g.player);
+        Assert.Equal("Player", g.player.tag);
+        var start = GameObject.Find("dbcarpos").transform.position;
+        Assert.True(Vector3.Distance(start, g.player.transform.position) < 2f, "car at " + g.player.transform.position);
+        Assert.Same(g.player.rigidbody, g.cam.target);
+        string clock = g.clockTxt.text;
+        runner.Execute("frames 25");
+        Assert.NotEqual(clock, g.clockTxt.text);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+}

@@ -52,7 +52,9 @@ public static class Levels
         Label("txt_staticInfo", t, new Vector3(0, 0.3f, 2));
         Visual("screen_finish", t, new Vector3(0, -3, 2));
         Visual("screen_finish_completed", t, new Vector3(0, -3, 2));
-        return cam.GetComponent<CarCam>();
+        var carCam = cam.GetComponent<CarCam>();
+        carCam.arrowPointer = Visual("arrowPointer", t, new Vector3(0, 0.6f, 2));
+        return carCam;
     }
 
     /// <summary>The race car prefab: body, wheels and their collider template, gun, nametag, health bar, sounds, skidmarks.</summary>

@@ -3239,8 +3239,7 @@ public class Car : MonoBehaviour {
 	/// </summary>
 	public virtual int getPathNum()
     {
-		if (dbMode) return 0;
-		else {
+		{
 			var postTargetNum = pCurPathNum;
 
 			// The car only steps one point at a time, toward whichever neighbor is closer. At the

@@ -177,11 +177,25 @@ namespace UnityEngine
                 return go._transform;
             }
             var c = (Component)Activator.CreateInstance(type, true);
+            if (!IsEngine(type)) InspectorDefaults(c);
             c._gameObject = go;
             go.components.Add(c);
             if (loading == 0 && go.activeInHierarchy) AwakeComponent(c);
             return c;
         }
+        // As Unity's inspector does, a serialized array, list or string field is never null.
+        static void InspectorDefaults(object script)
+        {
+            for (var t = script.GetType(); t != null && !IsEngine(t); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f) || !SerializableType(f.FieldType) || f.GetValue(script) != null) continue;
+                    if (f.FieldType.IsArray) f.SetValue(script, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                    else if (f.FieldType == typeof(string)) f.SetValue(script, "");
+                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(script, Activator.CreateInstance(f.FieldType));
+                }
+        }
+
         static void ReplaceTransform(GameObject go, Transform t)
         {
             var old = go._transform;

@@ -3,6 +3,7 @@
 // Order: the menus up to Game.offsetLevelNum, then the play levels in Game.levelNames order.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Levels
 {
@@ -36,6 +37,82 @@ public static class Levels
         return go;
     }
     static AudioClip Clip(string name) { return new AudioClip { name = name }; }
+
+    // ---- uGUI helpers: every UI object has a RectTransform (800 x 600 unless given) ----
+    static GameObject UI(string name, Transform parent, params Type[] components)
+    {
+        var go = Obj(name, parent, Vector3.zero, typeof(RectTransform));
+        ((RectTransform)go.transform).sizeDelta = new Vector2(800, 600);
+        foreach (var t in components) go.AddComponent(t);
+        return go;
+    }
+    static Text TextUI(string name, Transform parent, string text)
+    {
+        var t = UI(name, parent, typeof(Text)).GetComponent<Text>();
+        t.text = text;
+        return t;
+    }
+    static Button ButtonUI(string name, Transform parent, string label)
+    {
+        var b = UI(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
+        TextUI("Text", b.transform, label);
+        return b;
+    }
+    static Button SlotUI(string name, Transform parent)
+    {
+        var b = ButtonUI(name, parent, "");
+        TextUI("raceField", b.transform, "");
+        TextUI("dateField", b.transform, "");
+        return b;
+    }
+    static T Panel<T>(string name, Transform parent) where T : Component { return UI(name, parent, typeof(T)).GetComponent<T>(); }
+    static Slider SliderUI(string name, Transform parent, float max)
+    {
+        var slider = UI(name, parent, typeof(Slider)).GetComponent<Slider>();
+        slider.maxValue = max;
+        return slider;
+    }
+
+    /// <summary>The object that keeps the career across levels: one in each level, the first one stays.</summary>
+    static void Career()
+    {
+        var career = Obj("Career", null, Vector3.zero, typeof(CareerManager)).GetComponent<CareerManager>();
+        career.carPrices = new[] { 0, 500, 1500 };
+        career.startMoney = 1000;
+    }
+
+    /// <summary>The in-race panel: position, speed, health and ammo, with the pause, save and message box panels.</summary>
+    static void InGameUI()
+    {
+        var canvas = UI("InGameCanvas", null).transform;
+        var panel = Panel<InGamePanel>("InGame", canvas);
+        var hud = Panel<MenuPanelBase>("HUD", panel.transform);
+        panel.mainPanel = hud;
+        panel.placeText = TextUI("Place", hud.transform, "");
+        panel.speedText = TextUI("Speed", hud.transform, "");
+        panel.speedometerNeedle = UI("Needle", hud.transform, typeof(Image)).GetComponent<Image>();
+        panel.nosSlider = SliderUI("Nos", hud.transform, 100);
+        panel.ammoSlider = SliderUI("Ammo", hud.transform, 100);
+        panel.healthSlider = SliderUI("Health", hud.transform, 100);
+        panel.pauseButton = ButtonUI("Pause", hud.transform, "Pauza");
+        var pause = Panel<PausePanel>("PausePanel", panel.transform);
+        pause.continueBtn = ButtonUI("Continue", pause.transform, "Continua");
+        pause.saveBtn = ButtonUI("Save", pause.transform, "Salveaza");
+        pause.backToGarage = ButtonUI("Garage", pause.transform, "Garaj");
+        pause.gameObject.SetActive(false);
+        panel.pausePanel = pause;
+        var save = Panel<SavePanel>("SavePanel", panel.transform);
+        save.saveSlots = new[] { SlotUI("Slot1", save.transform), SlotUI("Slot2", save.transform), SlotUI("Slot3", save.transform) };
+        save.backButton = ButtonUI("Back", save.transform, "Inapoi");
+        save.gameObject.SetActive(false);
+        panel.savePanel = save;
+        var box = Panel<MessageBoxPanel>("MessageBox", canvas);
+        box.textField = TextUI("Message", box.transform, "");
+        box.yesButton = ButtonUI("Yes", box.transform, "Da");
+        box.noButton = ButtonUI("No", box.transform, "Nu");
+        box.okButton = ButtonUI("Ok", box.transform, "OK");
+        box.gameObject.SetActive(false);
+    }
 
     /// <summary>The main camera with the CarCam and the HUD children that Game and Car look up.</summary>
     static CarCam MainCamera()
@@ -119,14 +196,82 @@ public static class Levels
     }
 
     // ---- the levels ----
+    /// <summary>The main menu: name, main, settings and load panels, with a Game for the volumes.</summary>
     static void Splash()
     {
-        Obj("Main Camera", null, Vector3.zero, typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
+        MainCamera();
+        Obj("Game", null, Vector3.zero, typeof(Game));
+        Career();
+        var canvas = UI("Canvas", null, typeof(MainMenuControler));
+        var menu = canvas.GetComponent<MainMenuControler>();
+        var t = canvas.transform;
+
+        var main = Panel<MainPanel>("MainPanel", t);
+        main.mainRef = menu;
+        main.newGame = ButtonUI("NewGame", main.transform, "Joc nou");
+        main.continueButton = ButtonUI("Continue", main.transform, "Continua");
+        main.multiPlayerButton = ButtonUI("Multiplayer", main.transform, "Multiplayer");
+        main.loadButton = ButtonUI("Load", main.transform, "Incarca");
+        main.settingsButton = ButtonUI("Settings", main.transform, "Setari");
+        main.exitButton = ButtonUI("Exit", main.transform, "Iesire");
+        menu.mainPanel = (RectTransform)main.transform;
+
+        var settings = Panel<SettingsPanel>("SettingsPanel", t);
+        settings.mainRef = menu;
+        settings.musicSlider = SliderUI("Music", settings.transform, 1);
+        settings.sfxSlider = SliderUI("Sfx", settings.transform, 1);
+        settings.qualityText = TextUI("Quality", settings.transform, "");
+        settings.prevQuality = ButtonUI("PrevQuality", settings.transform, "<");
+        settings.nextQuality = ButtonUI("NextQuality", settings.transform, ">");
+        settings.resolutionText = TextUI("Resolution", settings.transform, "");
+        settings.prevResolution = ButtonUI("PrevResolution", settings.transform, "<");
+        settings.nextResolution = ButtonUI("NextResolution", settings.transform, ">");
+        settings.okBtn = ButtonUI("Ok", settings.transform, "OK");
+        menu.settingsPanel = (RectTransform)settings.transform;
+
+        var load = Panel<LoadPanel>("LoadPanel", t);
+        load.mainRef = menu;
+        load.saveSlots = new[] { SlotUI("Slot0", load.transform), SlotUI("Slot1", load.transform), SlotUI("Slot2", load.transform), SlotUI("Slot3", load.transform) };
+        load.backBtn = ButtonUI("Back", load.transform, "Inapoi");
+        menu.loadPanel = (RectTransform)load.transform;
+
+        var name = Panel<NameInputPanel>("NamePanel", t);
+        name.mainRef = menu;
+        TextUI("NameLabel", name.transform, "Nume");
+        name.nameField = UI("Name", name.transform, typeof(InputField)).GetComponent<InputField>();
+        TextUI("NickLabel", name.transform, "Porecla");
+        name.nickField = UI("Nick", name.transform, typeof(InputField)).GetComponent<InputField>();
+        name.okButton = ButtonUI("Ok", name.transform, "OK");
+        name.errorText = TextUI("Error", name.transform, "Completeaza numele si porecla!");
+        menu.namePanel = (RectTransform)name.transform;
     }
 
+    /// <summary>The garage: five upgrade rows, colours, car selection, money, Buy and Start.</summary>
     static void Garage()
     {
-        Obj("Main Camera", null, Vector3.zero, typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
+        MainCamera();
+        Obj("Game", null, Vector3.zero, typeof(Game));
+        Career();
+        var garage = Panel<GarageUIMain>("Garage", UI("Canvas", null).transform);
+        var t = garage.transform;
+        garage.upgradePanels = new UpgradePanel[5];
+        for (int i = 0; i < 5; i++)
+        {
+            var row = Panel<UpgradePanel>("Upgrade" + (i + 1), t);
+            row.nameText = TextUI("Name", row.transform, "");
+            row.priceText = TextUI("Price", row.transform, "0");
+            row.upgradeLevels = new Image[8];
+            for (int p = 0; p < 8; p++) row.upgradeLevels[p] = UI("Pip" + p, row.transform, typeof(Image)).GetComponent<Image>();
+            row.plusButton = ButtonUI("Plus", row.transform, "+");
+            garage.upgradePanels[i] = row;
+        }
+        garage.colorButtons = new[] { ButtonUI("Red", t, "Rosu"), ButtonUI("Blue", t, "Albastru"), ButtonUI("Green", t, "Verde") };
+        garage.prevButton = ButtonUI("Prev", t, "<");
+        garage.nextButton = ButtonUI("Next", t, ">");
+        garage.moneyText = TextUI("Money", t, "0");
+        garage.carPriceText = TextUI("CarPrice", t, "");
+        garage.buyButton = ButtonUI("Buy", t, "Cumpara");
+        garage.startButton = ButtonUI("Start", t, "Start");
     }
 
     /// <summary>BioDome, offline: the car starts at dbcarpos and races along a straight track (z 0 to 300) to the FinishBox.</summary>
@@ -145,5 +290,7 @@ public static class Levels
         var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
         game.dbCar = CarPrefab(dbcarpos.transform);
         game.assignMultiplayerMode = "race";
+        Career();
+        InGameUI();
     }
 }

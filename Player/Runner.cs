@@ -78,11 +78,26 @@ public class Runner
     {
         foreach (var l in GUIHost.LastFrame) output.WriteLine(l);
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>())
-            if (t.enabled && !string.IsNullOrEmpty(t.text) && t.GetComponentInParent<Button>() == null) output.WriteLine(t.name + ": " + t.text);
+            if (t.enabled && !string.IsNullOrEmpty(t.text) && t.GetComponentInParent<Button>() == null)
+                output.WriteLine(t.name + ": " + t.text + (t.color.r >= 1 && t.color.g >= 1 && t.color.b >= 1 ? "" : " (" + t.color + ")"));
+        // Rows of images (level pips and the like): how many are lit, an image of alpha 0 being unlit.
+        foreach (var row in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            int all = 0, lit = 0;
+            foreach (Transform c in row)
+            {
+                var image = c.GetComponent<Image>();
+                if (image == null || c.GetComponent<Button>() != null || !c.gameObject.activeInHierarchy) continue;
+                all++;
+                if (image.color.a > 0) lit++;
+            }
+            if (all > 1) output.WriteLine(PathOf(row) + ": " + lit + "/" + all + " lit");
+        }
+        foreach (var s in UnityEngine.Object.FindObjectsOfType<Slider>()) output.WriteLine(s.name + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture));
         foreach (var b in UnityEngine.Object.FindObjectsOfType<Button>())
         {
-            var label = b.GetComponentInChildren<Text>();
-            output.WriteLine("[" + (label != null ? label.text : b.name) + "]" + (b.interactable ? "" : " (disabled)") + " " + PathOf(b.transform));
+            var label = string.Join(" ", b.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.Length > 0));
+            output.WriteLine("[" + label + "]" + (b.interactable ? "" : " (disabled)") + " " + PathOf(b.transform));
         }
         foreach (var m in UnityEngine.Object.FindObjectsOfType<TextMesh>())
         {

@@ -7,9 +7,10 @@ using Xunit;
 /// <summary>The offline race level as the Player loads it.</summary>
 public class BioDomeTests
 {
-    internal static Runner Load(string level, StringWriter log)
+    /// <summary>Starts the Player on a level, with its saves and settings in dataDir (a new folder when null).</summary>
+    internal static Runner Load(string level, StringWriter log, string dataDir = null)
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "carcombat-tests");
+        Application.persistentDataPath = dataDir ?? Directory.CreateTempSubdirectory("carcombat").FullName;
         var runner = new Runner(log);
         runner.Start(level);
         return runner;

@@ -60,6 +60,8 @@ public class GarageUIMain : MonoBehaviour
 
         buyButton.onClick.AddListener(() => buyClick());
         startButton.onClick.AddListener(() => startClick());
+        prevButton.onClick.AddListener(() => InteropEventDispatcher.getInstance().dispatchCarSelectionChangedEvent(-1));
+        nextButton.onClick.AddListener(() => InteropEventDispatcher.getInstance().dispatchCarSelectionChangedEvent(1));
     }
 
     /// <summary>
@@ -88,9 +90,12 @@ public class GarageUIMain : MonoBehaviour
        
     }
 
+    /// <summary>
+    /// Starts the race: the first play level comes right after the menus.
+    /// </summary>
     private void startClick()
     {
-
+        Application.LoadLevel(Game.offsetLevelNum + 1);
     }
 
     private void carPriceChanged(int value)

@@ -164,27 +164,21 @@ public class InteropEventDispatcher
         {
             Debug.Log("UpgradelevelRequestedEvent has no listeners yet, nothing will happen");        
         }
-
-        // Always follows with fixed test data, whether or not a listener answered the request.
-        Debug.LogWarning("Debug code present here, remove after testing!");
-        dispatchUpgradeLevelChangeEvent(null, null);
     }
 
     public int dispatchGetMoneyRequestedEvent()
     {
-        Debug.LogWarning("Debug code present here, remove after testing!");
-        // Returns a constant and never raises GetMoneyRequestedEvent.
-        return 1000;
+        if(GetMoneyRequestedEvent != null)
+        {
+            return GetMoneyRequestedEvent();
+        }
+
+        Debug.Log("GetMoneyRequestedEvent has no listeners yet, nothing will happen");
+        return 0;
     }
 
     public void dispatchUpgradeLevelChangeEvent(int[] levels, int[] prices)
     {
-        Debug.LogWarning("Debug code present here, remove after testing!");
-
-        // Overwrites the passed arrays, so callers' values never reach listeners.
-        levels = new int[]{-1, 2, 2, 2, 2};
-        prices = new int[]{100, 100, 100, 100, 100};
-
         if(UpgradeLevelChangeEvent != null)
         {
             UpgradeLevelChangeEvent(levels, prices);
@@ -337,10 +331,8 @@ public class InteropEventDispatcher
     
     public List<SaveMeta> getSaveSlotMetas()
     {
-        List<SaveMeta> result;
+        List<SaveMeta> result = new List<SaveMeta>();
 
-        // With no listener, result stays unassigned here; the assignment below is what makes it
-        // compile and be returned.
         if(GetSaveMetaEvent != null)
         {
             result = GetSaveMetaEvent();
@@ -350,22 +342,12 @@ public class InteropEventDispatcher
             Debug.Log("GetSaveMetaEvent has no listener yet, nothing will happen");
         }
 
-        Debug.LogWarning("Debug code is still here!");
-        // Always replaces the listener's answer with four fixed slots; an empty saveDate marks an
-        // empty slot.
-        result = new List<SaveMeta>();
-
-        result.Add(new SaveMeta(1, "11/12/2014"));
-        result.Add(new SaveMeta(0, string.Empty));
-        result.Add(new SaveMeta(2, "11/12/2014"));
-        result.Add(new SaveMeta(0, string.Empty));
-
         return result;
     }
 
     public SettingsRep getSettings() 
     {
-        SettingsRep result;
+        SettingsRep result = null;
 
         if(GetSettingsEvent != null)
         {
@@ -375,10 +357,6 @@ public class InteropEventDispatcher
         {
             Debug.Log("GetSettingsEvent has no listener yet, nothing will happen");
         }
-
-        Debug.LogWarning("Debug code is still here!");
-        // Always returns these fixed settings, ignoring any listener result.
-        result = new SettingsRep(0.5f, 0.7f, "1024x768", "high");
 
         return result;
     }

@@ -3,6 +3,16 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
+/// <summary>
+/// The button a message box was answered with, as MessageBoxPanel.OnClick passes it (as an int).
+/// </summary>
+public enum DialogResult
+{
+    YES,
+    NO,
+    OK
+}
+
 public class MessageBoxPanel : MenuPanelBase
 {
     /// <summary>

@@ -42,7 +42,7 @@ public class SavePanel : MenuPanelBase {
 	}
 
 	void msgBoxOptionSelected(int button) {
-		if (button == (int)MessageBoxPanel.MessageBoxButtons.YES) {
+		if (button == (int)DialogResult.YES) {
 			InteropEventDispatcher.getInstance ().dispatchSaveToSlotEvent (tempIndex + 1);
 		}
 	}

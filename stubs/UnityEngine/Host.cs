@@ -18,6 +18,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly List<KeyValuePair<string, Action>> levels = new List<KeyValuePair<string, Action>>();
         static int loading;
+        static bool levelLoaded;
         static string pendingLevel;
 
         internal class Invocation { public MonoBehaviour owner; public string method; public float time; public float repeat; }
@@ -46,8 +47,9 @@ namespace UnityEngine
         /// <summary>Clears the whole engine state (levels, scene, time, input): a fresh start.</summary>
         public static void Reset()
         {
+            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); startQueue.Clear();
-            resources.Clear(); levels.Clear(); loading = 0; pendingLevel = null; ErrorCount = 0; QuitRequested = false;
+            resources.Clear(); levels.Clear(); loading = 0; levelLoaded = false; pendingLevel = null; ErrorCount = 0; QuitRequested = false;
             Time.Reset(); Input.Reset(); Physics.Reset(); Application.Reset();
         }
 
@@ -66,7 +68,9 @@ namespace UnityEngine
             catch (Exception e) { LogException(e); }
             finally { loading--; }
             foreach (var go in objects.ToList()) AwakeTree(go, false);
-            foreach (var go in objects.ToList()) if (go.activeInHierarchy) Send(go, "OnLevelWasLoaded", index, false);
+            // Unity tells of a level load only when one level replaces another, not for the first.
+            if (levelLoaded) foreach (var go in objects.ToList()) if (go.activeInHierarchy) Send(go, "OnLevelWasLoaded", index, false);
+            levelLoaded = true;
         }
         internal static void RequestLevel(string name) { pendingLevel = name; }
 

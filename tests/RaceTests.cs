@@ -31,6 +31,7 @@ public class RaceTests
         r.Execute("axis Vertical 1");
         r.Execute("frames 100");
         Assert.True(car.position.z > 10, "forward: " + car.position);
+        Assert.Contains(g.player.GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name == "engine0" && a.pitch > 0.8f);
         r.Execute("axis Horizontal 1");
         r.Execute("frames 25");
         Assert.InRange(car.eulerAngles.y, 20f, 180f);

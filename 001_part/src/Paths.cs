@@ -37,7 +37,7 @@ public partial class Paths : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Empty entry point; the class holds no other behaviour.
+	/// Empty entry point, left from the UnityScript original.
 	/// </summary>
 	public virtual void Main () 
 	{

@@ -99,9 +99,6 @@ namespace UnityEngine
         Repaint = 7
     }
 
-    // TextMesh (in the core) uses it too.
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-
     /// <summary>The GUI event being handled. Each frame is one Repaint, or a KeyDown when a key went
     /// down this frame (Input), with the key's character for Return and Tab.</summary>
     public class Event

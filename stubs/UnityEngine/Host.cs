@@ -13,15 +13,11 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
-        static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static readonly List<KeyValuePair<string, Action>> levels = new List<KeyValuePair<string, Action>>();
         static int loading;
         static bool levelLoaded;
         static string pendingLevel;
-
-        internal class Invocation { public MonoBehaviour owner; public string method; public float time; public float repeat; }
 
         /// <summary>Errors and exceptions logged so far (Debug.LogError, LogException, exceptions inside scripts).</summary>
         public static int ErrorCount;
@@ -30,11 +26,8 @@ namespace UnityEngine
 
         // ---- levels and assets registered by the host ----
         public static void RegisterLevel(string name, Action build) { levels.Add(new KeyValuePair<string, Action>(name, build)); }
-        public static IList<string> LevelNames { get { return levels.Select(l => l.Key).ToList(); } }
-        internal static int LevelCount { get { return levels.Count; } }
+        internal static IList<string> LevelNames { get { return levels.Select(l => l.Key).ToList(); } }
         internal static string LevelName(int index) { return index >= 0 && index < levels.Count ? levels[index].Key : null; }
-        public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
-        internal static Object Resource(string path) { Object o; return resources.TryGetValue(path, out o) ? o : null; }
 
         /// <summary>A prefab: a GameObject that lives outside the scene until it is instantiated.</summary>
         public static GameObject Prefab(string name)
@@ -48,8 +41,8 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); invokes.Clear(); startQueue.Clear();
-            resources.Clear(); levels.Clear(); loading = 0; levelLoaded = false; pendingLevel = null; ErrorCount = 0; QuitRequested = false;
+            objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); startQueue.Clear();
+            levels.Clear(); loading = 0; levelLoaded = false; pendingLevel = null; ErrorCount = 0; QuitRequested = false;
             Time.Reset(); Input.Reset(); Physics.Reset(); Application.Reset();
         }
 
@@ -62,14 +55,13 @@ namespace UnityEngine
                 if (go._transform._parent == null && !go.transform.root.gameObject.keepOnLoad) DestroyNow(go);
             Application.loadedLevel = index;
             Application.loadedLevelName = name;
-            Time.timeSinceLevelLoad = 0;
             loading++;
             try { levels[index].Value(); }
             catch (Exception e) { LogException(e); }
             finally { loading--; }
             foreach (var go in objects.ToList()) AwakeTree(go, false);
             // Unity tells of a level load only when one level replaces another, not for the first.
-            if (levelLoaded) foreach (var go in objects.ToList()) if (go.activeInHierarchy) Send(go, "OnLevelWasLoaded", index, false);
+            if (levelLoaded) foreach (var go in objects.ToList()) if (go.activeInHierarchy) Send(go, "OnLevelWasLoaded", index);
             levelLoaded = true;
         }
         internal static void RequestLevel(string name) { pendingLevel = name; }
@@ -84,7 +76,6 @@ namespace UnityEngine
             Physics.Step();
             RunStarts();
             foreach (var b in Behaviours()) Message(b, "Update", null);
-            RunInvokes();
             RunCoroutines();
             foreach (var b in Behaviours()) Message(b, "LateUpdate", null);
             GUIHost.BeginFrame();
@@ -124,17 +115,6 @@ namespace UnityEngine
             }
         }
 
-        static void RunInvokes()
-        {
-            foreach (var inv in invokes.ToList())
-            {
-                if (inv.owner.IsDead) { invokes.Remove(inv); continue; }
-                if (Time.time < inv.time || !inv.owner._gameObject.activeInHierarchy) continue;
-                if (inv.repeat < 0) invokes.Remove(inv); else inv.time += Math.Max(inv.repeat, 0.0001f);
-                Message(inv.owner, inv.method, null);
-            }
-        }
-
         static void RunDestroys()
         {
             foreach (var p in pendingDestroy.ToList())
@@ -169,7 +149,6 @@ namespace UnityEngine
             }
             comp.destroyed = true;
             coroutines.RemoveAll(c => c.owner == (object)comp);
-            invokes.RemoveAll(i => i.owner == (object)comp);
         }
 
         // ---- lifecycle ----
@@ -295,10 +274,10 @@ namespace UnityEngine
             }
             return Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        internal static IEnumerable<Component> InChildren(GameObject go, Type type, bool includeInactive)
+        internal static IEnumerable<Component> InChildren(GameObject go, Type type)
         {
             foreach (var g in Tree(go))
-                if (includeInactive || g.activeInHierarchy || g.isAsset)
+                if (g.activeInHierarchy || g.isAsset)
                     foreach (var c in g.components) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
         }
         internal static Component[] Typed(IEnumerable<Component> items, Type type)
@@ -314,16 +293,6 @@ namespace UnityEngine
             for (; t != null; t = t.BaseType) if (t.Name == name || t.FullName == name) return true;
             return false;
         }
-        internal static Type FindType(string name)
-        {
-            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                var t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
-                if (t != null) return t;
-            }
-            return null;
-        }
-
         // ---- messages ----
         static readonly Dictionary<string, MethodInfo[]> methodCache = new Dictionary<string, MethodInfo[]>();
         static MethodInfo[] Methods(Type type, string name)
@@ -379,7 +348,7 @@ namespace UnityEngine
         }
 
         /// <summary>SendMessage: every script on the object (disabled ones too) with a method of that name.</summary>
-        internal static bool Send(GameObject go, string name, object arg, bool any)
+        internal static bool Send(GameObject go, string name, object arg)
         {
             bool found = false;
             foreach (var c in go.components.ToList())
@@ -393,7 +362,7 @@ namespace UnityEngine
             return found;
         }
 
-        public static void LogException(Exception e)
+        internal static void LogException(Exception e)
         {
             ErrorCount++;
             var lines = e.ToString().Split('\n');
@@ -499,7 +468,7 @@ namespace UnityEngine
                 {
                     var nt = (Transform)Activator.CreateInstance(t.GetType(), true);
                     nt.lpos = t.lpos; nt.lrot = t.lrot; nt.lscale = t.lscale;
-                    if (t is RectTransform rt) { ((RectTransform)nt).sizeDelta = rt.sizeDelta; ((RectTransform)nt).pivot = rt.pivot; }
+                    if (t is RectTransform rt) { ((RectTransform)nt).sizeDelta = rt.sizeDelta; }
                     go._transform = nt;
                     copy = nt;
                 }

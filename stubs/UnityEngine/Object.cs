@@ -9,25 +9,17 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum Space { World = 0, Self = 1 }
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
 
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type t) { } public RequireComponent(Type a, Type b) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string s) { } }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string s) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string s) { } }
+    public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
     [AttributeUsage(AttributeTargets.Method)] public class RPC : Attribute { }
 
     public class Object
     {
         string _name = "";
         internal bool destroyed;
-        public HideFlags hideFlags;
 
         public virtual string name
         {
@@ -59,7 +51,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Host.pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Host.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -132,16 +123,9 @@ namespace UnityEngine
             activeSelfValue = value;
             Host.ActivationChanged(this, before);
         }
-        public void SetActiveRecursively(bool value)
-        {
-            foreach (Transform c in _transform.children.ToList()) c.gameObject.SetActiveRecursively(value);
-            SetActive(value);
-        }
-        public bool CompareTag(string t) { return tag == t; }
 
         public Component AddComponent(Type type) { return Host.AddComponent(this, type); }
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-        public Component AddComponent(string typeName) { return AddComponent(Host.FindType(typeName)); }
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public T GetComponent<T>() { return (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed); }
@@ -149,14 +133,11 @@ namespace UnityEngine
         {
             return components.FirstOrDefault(c => !c.destroyed && Host.TypeHasName(c.GetType(), type));
         }
-        public Component[] GetComponents(Type type) { return Host.Typed(components.Where(c => type.IsInstanceOfType(c) && !c.destroyed), type); }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-        public Component GetComponentInChildren(Type type) { return Host.InChildren(this, type, false).FirstOrDefault(); }
+        public Component GetComponentInChildren(Type type) { return Host.InChildren(this, type).FirstOrDefault(); }
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Host.Typed(Host.InChildren(this, type, includeInactive), type); }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return Host.InChildren(this, typeof(T), includeInactive).Cast<T>().ToArray(); }
+        public Component[] GetComponentsInChildren(Type type) { return Host.Typed(Host.InChildren(this, type), type); }
+        public T[] GetComponentsInChildren<T>() { return Host.InChildren(this, typeof(T)).Cast<T>().ToArray(); }
         public Component GetComponentInParent(Type type)
         {
             for (var t = _transform; t != null; t = t._parent) { var c = t._gameObject.GetComponent(type); if (c) return c; }
@@ -169,26 +150,15 @@ namespace UnityEngine
         public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
         public void SendMessage(string method, object value, SendMessageOptions options)
         {
-            if (!Host.Send(this, method, value, true) && options == SendMessageOptions.RequireReceiver)
+            if (!Host.Send(this, method, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogWarning("SendMessage " + method + " has no receiver!");
         }
-        public void SendMessageUpwards(string method) { SendMessageUpwards(method, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string method, object value) { SendMessageUpwards(method, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string method, SendMessageOptions options) { SendMessageUpwards(method, null, options); }
+
         public void SendMessageUpwards(string method, object value, SendMessageOptions options)
         {
             bool any = false;
-            for (var t = _transform; t != null; t = t._parent) any |= Host.Send(t._gameObject, method, value, true);
+            for (var t = _transform; t != null; t = t._parent) any |= Host.Send(t._gameObject, method, value);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogWarning("SendMessage " + method + " has no receiver!");
-        }
-        public void BroadcastMessage(string method) { BroadcastMessage(method, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string method, object value) { BroadcastMessage(method, value, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string method, SendMessageOptions options) { BroadcastMessage(method, null, options); }
-        public void BroadcastMessage(string method, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var go in Host.Tree(this).ToList()) if (go.activeInHierarchy) any |= Host.Send(go, method, value, true);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogWarning("BroadcastMessage " + method + " has no receiver!");
         }
 
         public static GameObject Find(string name) { return Host.Find(name); }
@@ -201,7 +171,6 @@ namespace UnityEngine
             go.AddComponent<MeshFilter>();
             go.AddComponent<MeshRenderer>();
             if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-            else if (type == PrimitiveType.Capsule) go.AddComponent<CapsuleCollider>();
             else go.AddComponent<BoxCollider>();
             return go;
         }
@@ -235,33 +204,22 @@ namespace UnityEngine
         }
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public bool active { get { return _gameObject.active; } set { _gameObject.active = value; } }
-        public bool CompareTag(string t) { return _gameObject.tag == t; }
 
         public Component GetComponent(Type type) { return _gameObject?.GetComponent(type); }
         public T GetComponent<T>() { return _gameObject == null ? default(T) : _gameObject.GetComponent<T>(); }
         public Component GetComponent(string type) { return _gameObject?.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return _gameObject.GetComponents(type); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public Component GetComponentInChildren(Type type) { return _gameObject.GetComponentInChildren(type); }
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
         public Component[] GetComponentsInChildren(Type type) { return _gameObject.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return _gameObject.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component GetComponentInParent(Type type) { return _gameObject.GetComponentInParent(type); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
 
         public void SendMessage(string method) { _gameObject.SendMessage(method); }
         public void SendMessage(string method, object value) { _gameObject.SendMessage(method, value); }
         public void SendMessage(string method, SendMessageOptions options) { _gameObject.SendMessage(method, options); }
         public void SendMessage(string method, object value, SendMessageOptions options) { _gameObject.SendMessage(method, value, options); }
-        public void SendMessageUpwards(string method) { _gameObject.SendMessageUpwards(method); }
-        public void SendMessageUpwards(string method, object value) { _gameObject.SendMessageUpwards(method, value); }
-        public void SendMessageUpwards(string method, SendMessageOptions options) { _gameObject.SendMessageUpwards(method, options); }
         public void SendMessageUpwards(string method, object value, SendMessageOptions options) { _gameObject.SendMessageUpwards(method, value, options); }
-        public void BroadcastMessage(string method) { _gameObject.BroadcastMessage(method); }
-        public void BroadcastMessage(string method, object value) { _gameObject.BroadcastMessage(method, value); }
-        public void BroadcastMessage(string method, object value, SendMessageOptions options) { _gameObject.BroadcastMessage(method, value, options); }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
@@ -297,18 +255,14 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return _enabled && _gameObject != null && _gameObject.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get { return true; } }
         public virtual float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -326,31 +280,19 @@ namespace UnityEngine
     {
         internal bool started;
         internal bool startQueued;
-        public bool useGUILayout = true;
 
         public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Host.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = Host.FindMethod(GetType(), methodName, value);
+            var m = Host.FindMethod(GetType(), methodName, null);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var e = m.Invoke(m.IsStatic ? null : this, m.GetParameters().Length == 0 ? null : new[] { value }) as IEnumerator;
+            var e = m.Invoke(m.IsStatic ? null : this, m.GetParameters().Length == 0 ? null : new object[] { null }) as IEnumerator;
             return e == null ? null : Host.StartCoroutine(this, e, methodName);
         }
         public void StopCoroutine(string methodName) { Host.StopCoroutines(this, c => c.method == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, c => c.stack.Contains(routine)); }
-        public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this, c => true); }
-
-        public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, time = Time.time + time, repeat = -1 }); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.invokes.Add(new Host.Invocation { owner = this, method = methodName, time = Time.time + time, repeat = repeatRate }); }
-        public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == (object)this); }
-        public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Host.invokes.Any(i => i.owner == (object)this && i.method == methodName); }
-        public bool IsInvoking() { return Host.invokes.Any(i => i.owner == (object)this); }
 
         internal override Object ShallowCopy()
         {
@@ -358,12 +300,6 @@ namespace UnityEngine
             c.awoken = c.started = c.startQueued = false;
             return c;
         }
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static ScriptableObject CreateInstance(Type t) { return (ScriptableObject)Activator.CreateInstance(t); }
-        public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
     }
 
     public class Transform : Component, IEnumerable
@@ -396,8 +332,7 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
-        public void SetParent(Transform p, bool worldPositionStays)
+        void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == this) return;
             Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
@@ -431,52 +366,29 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string name) { return Find(name); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToList()) c.parent = null; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var s = lossyScale;
             var v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
 
-        public void Translate(Vector3 t) { Translate(t, Space.Self); }
-        public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(t) : t; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-        public void Translate(Vector3 t, Transform relativeTo) { position += relativeTo == null ? t : relativeTo.TransformDirection(t); }
-
-        public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-        public void Rotate(Vector3 euler, Space relativeTo)
-        {
-            var q = Quaternion.Euler(euler);
-            if (relativeTo == Space.Self) lrot = lrot * q; else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) lrot = lrot * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
+        /// <summary>Moves along the transform's own axes.</summary>
+        public void Translate(Vector3 t) { position += TransformDirection(t); }
+        /// <summary>Turns about the transform's own axes (degrees, Z then X then Y).</summary>
+        public void Rotate(Vector3 euler) { lrot = lrot * Quaternion.Euler(euler); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             var q = Quaternion.AngleAxis(angle, axis);
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -490,8 +402,7 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get { return new Vector2(lpos.x, lpos.y); } set { lpos = new Vector3(value.x, value.y, lpos.z); } }
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+        /// <summary>The rectangle around the pivot, which sits in the middle.</summary>
+        public Rect rect { get { return new Rect(-sizeDelta.x * 0.5f, -sizeDelta.y * 0.5f, sizeDelta.x, sizeDelta.y); } }
     }
 }

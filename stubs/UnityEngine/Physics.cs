@@ -7,12 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
     public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
-
-    public class PhysicMaterial : Object { public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness; }
 
     public class Rigidbody : Component
     {
@@ -20,49 +15,27 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic;
         public bool freezeRotation;
         public bool detectCollisions = true;
-        public float maxAngularVelocity = 7f;
         public CollisionDetectionMode collisionDetectionMode;
-        public RigidbodyInterpolation interpolation;
-        public RigidbodyConstraints constraints;
         public Vector3 centerOfMass;
-        public Vector3 inertiaTensor = Vector3.one;
-        public float sleepVelocity = 0.14f, sleepAngularVelocity = 0.14f;
-        internal Vector3 force, torque;
-        internal bool sleeping;
+        const float angularDrag = 0.05f;
+        float maxAngularVelocity = 7f;
+        Vector3 force, torque;
+        bool sleeping;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+        Vector3 WorldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
-        public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-        public void AddForce(Vector3 f, ForceMode mode)
-        {
-            sleeping = false;
-            switch (mode)
-            {
-                case ForceMode.Force: force += f; break;
-                case ForceMode.Acceleration: force += f * mass; break;
-                case ForceMode.Impulse: velocity += f / Mass; break;
-                case ForceMode.VelocityChange: velocity += f; break;
-            }
-        }
+        public void AddForce(Vector3 f) { sleeping = false; force += f; }
+        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
         public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
         public void AddTorque(Vector3 t) { sleeping = false; torque += t; }
-        public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
-        public void AddTorque(Vector3 t, ForceMode mode) { if (mode == ForceMode.Force) AddTorque(t); else angularVelocity += mode == ForceMode.Impulse ? t / Inertia : t; }
         public void AddRelativeTorque(Vector3 t) { AddTorque(transform.TransformDirection(t)); }
-        public void AddRelativeTorque(float x, float y, float z) { AddRelativeTorque(new Vector3(x, y, z)); }
-        public void AddRelativeTorque(Vector3 t, ForceMode mode) { AddTorque(transform.TransformDirection(t), mode); }
-        public void AddForceAtPosition(Vector3 f, Vector3 pos) { AddForce(f); AddTorque(Vector3.Cross(pos - worldCenterOfMass, f)); }
-        public void AddForceAtPosition(Vector3 f, Vector3 pos, ForceMode mode) { AddForce(f, mode); }
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f); }
+        public void AddForceAtPosition(Vector3 f, Vector3 pos) { AddForce(f); AddTorque(Vector3.Cross(pos - WorldCenterOfMass, f)); }
+        /// <summary>An impulse away from the explosion, falling off to nothing at its radius.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
         {
             var d = position - explosionPosition;
@@ -70,16 +43,13 @@ namespace UnityEngine
             if (explosionRadius > 0 && dist > explosionRadius) return;
             float k = explosionRadius > 0 ? 1f - dist / explosionRadius : 1f;
             var dir = (d.sqrMagnitude > 1e-6f ? d.normalized : Vector3.up) + Vector3.up * upwardsModifier * 0.1f;
-            AddForce(dir.normalized * explosionForce * k, ForceMode.Impulse);
+            sleeping = false;
+            velocity += dir.normalized * explosionForce * k / Mass;
         }
-        public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass); }
-        public Vector3 GetRelativePointVelocity(Vector3 localPoint) { return GetPointVelocity(transform.TransformPoint(localPoint)); }
+        public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity + Vector3.Cross(angularVelocity, worldPoint - WorldCenterOfMass); }
         public void SetMaxAngularVelocity(float a) { maxAngularVelocity = a; }
         public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
         public bool IsSleeping() { return sleeping; }
-        public void WakeUp() { sleeping = false; }
-        public void MovePosition(Vector3 p) { position = p; }
-        public void MoveRotation(Quaternion r) { rotation = r; }
 
         float Mass { get { return mass <= 0 ? 1f : mass; } }
         // A plain inertia: the body's collider bounds as a solid box.
@@ -98,7 +68,7 @@ namespace UnityEngine
             if (isKinematic || sleeping) { force = torque = Vector3.zero; return; }
             velocity += (force / Mass + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             velocity *= Mathf.Clamp01(1f - drag * dt);
-            if (freezeRotation || constraints == RigidbodyConstraints.FreezeRotation) angularVelocity = Vector3.zero;
+            if (freezeRotation) angularVelocity = Vector3.zero;
             else
             {
                 angularVelocity += torque / Inertia * dt;
@@ -118,7 +88,6 @@ namespace UnityEngine
         bool _enabled = true;
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public bool isTrigger;
-        public PhysicMaterial material, sharedMaterial;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal bool Live { get { return _enabled && !IsDead && gameObject.activeInHierarchy; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -126,14 +95,6 @@ namespace UnityEngine
         {
             var b = bounds;
             return new Vector3(Mathf.Clamp(p.x, b.min.x, b.max.x), Mathf.Clamp(p.y, b.min.y, b.max.y), Mathf.Clamp(p.z, b.min.z, b.max.z));
-        }
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            hitInfo = new RaycastHit();
-            float d;
-            if (!bounds.IntersectRay(ray, out d) || d > distance) return false;
-            hitInfo = Physics.Hit(this, ray, d);
-            return true;
         }
         // The world bounds of a local box, rotated and scaled with the transform.
         internal Bounds BoxBounds(Vector3 center, Vector3 size)
@@ -160,64 +121,15 @@ namespace UnityEngine
         public float radius = 0.5f;
         public override Bounds bounds { get { return BoxBounds(center, Vector3.one * radius * 2f); } }
     }
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f, height = 2f;
-        public int direction = 1;
-        public override Bounds bounds
-        {
-            get
-            {
-                var s = Vector3.one * radius * 2f;
-                if (direction == 0) s.x = height; else if (direction == 1) s.y = height; else s.z = height;
-                return BoxBounds(center, s);
-            }
-        }
-    }
-    public class MeshCollider : Collider
-    {
-        public bool convex, smoothSphereCollisions;
-        public Mesh sharedMesh;
-        public override Bounds bounds
-        {
-            get
-            {
-                var mf = GetComponent<MeshFilter>();
-                var m = sharedMesh ?? (mf != null ? mf.sharedMesh : null);
-                return m != null ? BoxBounds(m.bounds.center, m.bounds.size) : BoxBounds(Vector3.zero, Vector3.one);
-            }
-        }
-    }
-    public class TerrainCollider : Collider { }
+    // The on-foot player's collider: the scripts only switch it on and off.
+    public class CharacterController : Collider { }
 
-    public class CharacterController : Collider
-    {
-        public float height = 2f, radius = 0.5f, slopeLimit = 45f, stepOffset = 0.3f;
-        public Vector3 center;
-        public Vector3 velocity;
-        public bool isGrounded;
-        public override Bounds bounds { get { return BoxBounds(center, new Vector3(radius * 2, height, radius * 2)); } }
-        public CollisionFlags Move(Vector3 motion)
-        {
-            var t = transform;
-            var before = t.position;
-            t.position += motion;
-            isGrounded = Physics.SettleOnGround(this, null);
-            velocity = Time.deltaTime > 0 ? (t.position - before) / Time.deltaTime : Vector3.zero;
-            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
-        }
-        public bool SimpleMove(Vector3 speed) { Move((speed + Physics.gravity) * Time.deltaTime); return isGrounded; }
-    }
-    [Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
-
-    public struct JointSpring { public float spring, damper, targetPosition; }
-    public struct WheelFrictionCurve { public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness; }
+    public struct JointSpring { public float spring; }
+    public struct WheelFrictionCurve { public float stiffness; }
     public struct WheelHit
     {
-        public Vector3 point, normal, forwardDir, sidewaysDir;
-        public float force, forwardSlip, sidewaysSlip;
-        public Collider collider;
+        public Vector3 point, normal;
+        public float force;
     }
 
     public class WheelCollider : Collider
@@ -225,12 +137,10 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         public float suspensionDistance = 0.3f;
-        public JointSpring suspensionSpring = new JointSpring { spring = 5500, damper = 1000 };
+        public JointSpring suspensionSpring = new JointSpring { spring = 5500 };
         public float mass = 1f;
-        public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 1, extremumValue = 20000, asymptoteSlip = 2, asymptoteValue = 10000, stiffness = 1 };
-        public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 1, extremumValue = 20000, asymptoteSlip = 2, asymptoteValue = 10000, stiffness = 1 };
-        public float motorTorque, brakeTorque, steerAngle;
-        public float rpm;
+        public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { stiffness = 1 };
+        public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { stiffness = 1 };
         public override Bounds bounds { get { return BoxBounds(center, Vector3.one * radius * 2f); } }
         public bool isGrounded { get { WheelHit h; return GetGroundHit(out h); } }
         /// <summary>Grounded when a ray from the wheel centre down the suspension (suspensionDistance + radius) hits a collider.</summary>
@@ -244,15 +154,9 @@ namespace UnityEngine
             RaycastHit rh;
             if (!Physics.RaycastSkipping(ray, out rh, suspensionDistance + radius, Physics.DefaultRaycastLayers, c => c.isTrigger || (body != null && c.attachedRigidbody == body)))
                 return false;
-            hit.point = rh.point; hit.normal = rh.normal; hit.collider = rh.collider;
-            hit.forwardDir = t.forward; hit.sidewaysDir = t.right;
+            hit.point = rh.point; hit.normal = rh.normal;
+            // Each of four wheels carries a quarter of the body's weight.
             hit.force = (body != null ? body.mass : mass) * -Physics.gravity.y * 0.25f;
-            if (body != null)
-            {
-                var v = body.GetPointVelocity(rh.point);
-                hit.forwardSlip = Vector3.Dot(v, t.forward) * 0.01f;
-                hit.sidewaysSlip = Vector3.Dot(v, t.right) * 0.01f;
-            }
             return true;
         }
     }
@@ -260,7 +164,6 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point, normal;
-        public Collider thisCollider, otherCollider;
     }
 
     public class Collision
@@ -268,15 +171,12 @@ namespace UnityEngine
         public Vector3 relativeVelocity;
         public ContactPoint[] contacts;
         public Collider collider;
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
         public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public struct RaycastHit
     {
         public Vector3 point, normal;
-        public float distance;
         public Collider collider;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
@@ -286,8 +186,6 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int AllLayers = ~0;
         static readonly HashSet<long> ignoredLayers = new HashSet<long>();
         static readonly List<KeyValuePair<Collider, Collider>> ignoredPairs = new List<KeyValuePair<Collider, Collider>>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
@@ -299,19 +197,13 @@ namespace UnityEngine
             ignoredLayers.Clear(); ignoredPairs.Clear(); touching.Clear(); triggered.Clear();
         }
 
-        public static void IgnoreLayerCollision(int a, int b) { IgnoreLayerCollision(a, b, true); }
         public static void IgnoreLayerCollision(int a, int b, bool ignore)
         {
             long k = Math.Min(a, b) * 64L + Math.Max(a, b);
             if (ignore) ignoredLayers.Add(k); else ignoredLayers.Remove(k);
         }
-        public static bool GetIgnoreLayerCollision(int a, int b) { return ignoredLayers.Contains(Math.Min(a, b) * 64L + Math.Max(a, b)); }
-        public static void IgnoreCollision(Collider a, Collider b) { IgnoreCollision(a, b, true); }
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore)
-        {
-            ignoredPairs.RemoveAll(p => (p.Key == a && p.Value == b) || (p.Key == b && p.Value == a));
-            if (ignore) ignoredPairs.Add(new KeyValuePair<Collider, Collider>(a, b));
-        }
+        static bool GetIgnoreLayerCollision(int a, int b) { return ignoredLayers.Contains(Math.Min(a, b) * 64L + Math.Max(a, b)); }
+        public static void IgnoreCollision(Collider a, Collider b) { ignoredPairs.Add(new KeyValuePair<Collider, Collider>(a, b)); }
         static bool Ignored(Collider a, Collider b)
         {
             if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) return true;
@@ -341,7 +233,7 @@ namespace UnityEngine
                 if (body.IsDead) continue;
                 body.Integrate(dt);
                 if (body.isKinematic || !body.detectCollisions) continue;
-                bool onGround = SettleOnGround(body, body, colliders);
+                bool onGround = SettleOnGround(body, colliders);
                 int wheels = 0; float stiffness = 0;
                 foreach (var w in body.GetComponentsInChildren<WheelCollider>())
                     if (w.attachedRigidbody == body && w.isGrounded) { wheels++; stiffness += Mathf.Clamp01(w.sidewaysFriction.stiffness); }
@@ -363,19 +255,16 @@ namespace UnityEngine
         }
 
         /// <summary>Lifts a body (or a character) that sinks into a solid collider below it onto that collider's top.</summary>
-        internal static bool SettleOnGround(Component mover, Rigidbody body) { return SettleOnGround(mover, body, Colliders()); }
-        static bool SettleOnGround(Component mover, Rigidbody body, List<Collider> colliders)
+        static bool SettleOnGround(Rigidbody body, List<Collider> colliders)
         {
-            Bounds? own = body != null ? BodyBounds(body) : (mover as Collider)?.bounds;
+            var own = BodyBounds(body);
             if (!own.HasValue) return false;
             var b = own.Value;
             bool grounded = false;
             float lift = 0;
-            Collider ground = null;
             foreach (var c in colliders)
             {
-                if (!Solid(c) || (body != null && c.attachedRigidbody == body) || c == (object)mover) continue;
-                if (mover is Collider mc ? Ignored(mc, c) : GetIgnoreLayerCollision(mover.gameObject.layer, c.gameObject.layer)) continue;
+                if (!Solid(c) || c.attachedRigidbody == body || GetIgnoreLayerCollision(body.gameObject.layer, c.gameObject.layer)) continue;
                 var cb = c.bounds;
                 if (b.max.x <= cb.min.x || b.min.x >= cb.max.x || b.max.z <= cb.min.z || b.min.z >= cb.max.z) continue;
                 float top = cb.max.y;
@@ -383,11 +272,11 @@ namespace UnityEngine
                 if (b.min.y <= top + 0.01f && b.center.y >= top)
                 {
                     grounded = true;
-                    if (top - b.min.y > lift) { lift = top - b.min.y; ground = c; }
+                    lift = Mathf.Max(lift, top - b.min.y);
                 }
             }
-            if (lift > 0) mover.transform.position += new Vector3(0, lift, 0);
-            if (grounded && body != null && body.velocity.y < 0) body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
+            if (lift > 0) body.transform.position += new Vector3(0, lift, 0);
+            if (grounded && body.velocity.y < 0) body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
             return grounded;
         }
 
@@ -445,9 +334,9 @@ namespace UnityEngine
         static void SendTo(Collider self, Collider other, string message)
         {
             if (!self) return;
-            Host.Send(self.gameObject, message, other, true);
+            Host.Send(self.gameObject, message, other);
             var body = self.attachedRigidbody;
-            if (body != null && body.gameObject != self.gameObject) Host.Send(body.gameObject, message, other, true);
+            if (body != null && body.gameObject != self.gameObject) Host.Send(body.gameObject, message, other);
         }
         static void CollisionMessage(Collider self, Collider other, Vector3 relative)
         {
@@ -458,11 +347,11 @@ namespace UnityEngine
             {
                 relativeVelocity = relative,
                 collider = other,
-                contacts = new[] { new ContactPoint { point = p, normal = n.sqrMagnitude > 1e-8f ? n.normalized : Vector3.up, thisCollider = self, otherCollider = other } }
+                contacts = new[] { new ContactPoint { point = p, normal = n.sqrMagnitude > 1e-8f ? n.normalized : Vector3.up } }
             };
             var body = self.attachedRigidbody;
             var target = body != null ? body.gameObject : self.gameObject;
-            Host.Send(target, "OnCollisionEnter", col, true);
+            Host.Send(target, "OnCollisionEnter", col);
         }
 
         // ---- queries ----
@@ -476,7 +365,7 @@ namespace UnityEngine
             Face(Mathf.Abs(p.y - b.max.y), Vector3.up); Face(Mathf.Abs(p.y - b.min.y), Vector3.down);
             Face(Mathf.Abs(p.x - b.max.x), Vector3.right); Face(Mathf.Abs(p.x - b.min.x), Vector3.left);
             Face(Mathf.Abs(p.z - b.max.z), Vector3.forward); Face(Mathf.Abs(p.z - b.min.z), Vector3.back);
-            return new RaycastHit { point = p, normal = n, distance = d, collider = c };
+            return new RaycastHit { point = p, normal = n, collider = c };
         }
         internal static bool RaycastSkipping(Ray ray, out RaycastHit hit, float distance, int layerMask, Func<Collider, bool> skip)
         {
@@ -491,20 +380,11 @@ namespace UnityEngine
             return hit.collider != null;
         }
         public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { return RaycastSkipping(ray, out hit, distance, layerMask, null); }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity); }
-        public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-        public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(new Ray(origin, direction), out hit, distance); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(new Ray(origin, direction), out hit); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance); }
-        public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h); }
-        public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(new Ray(origin, direction), out hit, distance, DefaultRaycastLayers); }
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
-            return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && (c.ClosestPointOnBounds(position) - position).sqrMagnitude <= radius * radius).ToArray();
+            return Colliders().Where(c => (c.ClosestPointOnBounds(position) - position).sqrMagnitude <= radius * radius).ToArray();
         }
     }
 }

@@ -81,29 +81,27 @@ namespace UnityEngine.UI
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
     }
 
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 
-        /// <summary>Clamped to minValue..maxValue; a different value raises onValueChanged.</summary>
+        /// <summary>Clamped to 0..maxValue; a different value raises onValueChanged.</summary>
         public float value { get { return m_Value; } set { Set(value); } }
 
         void Set(float input)
         {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            float v = Mathf.Clamp(input, 0f, m_MaxValue);
             if (v == m_Value) return;
             m_Value = v;
             m_OnValueChanged.Invoke(v);
@@ -117,7 +115,7 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = string.Empty;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
-        /// <summary>Setting a different text raises onValueChanged (also named onValueChange).</summary>
+        /// <summary>Setting a different text raises onValueChange.</summary>
         public string text
         {
             get { return m_Text; }
@@ -130,9 +128,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        // The Unity 4.6/5.0 name the scripts use; the same event.
-        public OnChangeEvent onValueChange { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        // The Unity 4.6/5.0 name that the scripts use.
+        public OnChangeEvent onValueChange { get { return m_OnValueChanged; } }
     }
 }

@@ -154,7 +154,9 @@ public static class Levels
         root.AddComponent<CrashController>();
 
         Visual("BodyMesh", Visual("Body", t, Vector3.zero).transform, Vector3.zero);
-        Visual("GunVis", Visual("gun", t, new Vector3(0, 1.5f, 0)).transform, Vector3.zero);
+        var gun = Visual("gun", t, new Vector3(0, 1.5f, 0));
+        Visual("GunVis", gun.transform, Vector3.zero);
+        gun.AddComponent<mgGun>().weapons = new[] { gun.AddComponent<WeaponLauncher>() };
         Obj("Nametag", t, new Vector3(0, 2.5f, 0), typeof(MeshRenderer), typeof(TextMesh), typeof(Nametag));
         var bar = Obj("HealthBar", t, new Vector3(0, 3, 0), typeof(MeshRenderer), typeof(Healthbar));
         Visual("HealthGreen", bar.transform, Vector3.zero);
@@ -244,6 +246,41 @@ public static class Levels
         name.okButton = ButtonUI("Ok", name.transform, "OK");
         name.errorText = TextUI("Error", name.transform, "Completeaza numele si porecla!");
         menu.namePanel = (RectTransform)name.transform;
+
+        // The online side: login, lobby chat and the lobby.
+        var photon = Obj("Photon", null, Vector3.zero, typeof(PhotonView), typeof(phpLogin), typeof(ChatVik), typeof(MainMenu));
+        photon.GetComponent<phpLogin>().customSkin = new GUISkin();
+        Chat(photon);
+    }
+
+    static void Chat(GameObject photon)
+    {
+        var chat = photon.GetComponent<ChatVik>();
+        chat.bgImg = new Texture2D(275, 200);
+        chat.muteImg = new Texture2D(24, 24);
+    }
+
+    /// <summary>A race in a room of the lobby: the Photon object with GameManagerRace, the start, the
+    /// stoplight, and the networked car prefab in Resources.</summary>
+    static void RaceRoom(Car car)
+    {
+        car.gameObject.AddComponent<PhotonView>();
+        car.gameObject.AddComponent<NetCar>();
+        Host.RegisterResource(car.name, car.gameObject);
+        Obj("startpos", null, new Vector3(0, 0, 5));
+        var photon = Obj("Photon", null, Vector3.zero, typeof(PhotonView), typeof(GameManagerRace), typeof(CarManager), typeof(ChatVik));
+        var manager = photon.GetComponent<GameManagerRace>();
+        manager.playerPrefabs = new[] { car.gameObject };
+        manager.customSkin = new GUISkin();
+        manager.bgResultsRace = new Texture2D(600, 400);
+        manager.lineUpDistSep = 4;
+        Chat(photon);
+        var stoplight = Obj("stoplight", null, new Vector3(0, 6, 20), typeof(Stoplight)).GetComponent<Stoplight>();
+        stoplight.redLight = Obj("redLight", stoplight.transform, Vector3.zero, typeof(Light)).GetComponent<Light>();
+        stoplight.yellowLight = Obj("yellowLight", stoplight.transform, Vector3.zero, typeof(Light)).GetComponent<Light>();
+        stoplight.greenLight = Obj("greenLight", stoplight.transform, Vector3.zero, typeof(Light)).GetComponent<Light>();
+        stoplight.snd_ignition = Clip("ignition"); stoplight.snd_Count = Clip("count");
+        stoplight.snd_Go = Clip("go"); stoplight.snd_Gunshot = Clip("gunshot");
     }
 
     /// <summary>The garage: five upgrade rows, colours, car selection, money, Buy and Start.</summary>
@@ -274,12 +311,14 @@ public static class Levels
         garage.startButton = ButtonUI("Start", t, "Start");
     }
 
-    /// <summary>BioDome, offline: the car starts at dbcarpos and races along a straight track (z 0 to 300) to the FinishBox.</summary>
+    /// <summary>BioDome: a straight track (z 0 to 300) to the FinishBox. Offline from the career (the car
+    /// starts at dbcarpos), or, when a game was chosen in the lobby, in its room with the bots.</summary>
     static void BioDome()
     {
+        bool online = MainMenu.pRoomName != null;
         Box("ground", null, new Vector3(0, -0.5f, 150), new Vector3(2000, 1, 2000), false);
         Box("road", null, new Vector3(0, -0.5f, 150), new Vector3(20, 1, 360), false).layer = LayerMask.NameToLayer("Collider_Road");
-        var dbcarpos = Obj("dbcarpos", null, Vector3.zero);
+        var dbcarpos = online ? null : Obj("dbcarpos", null, Vector3.zero);
         var finish = Box("FinishBox", null, new Vector3(0, 2, 300), new Vector3(40, 8, 4), true);
         finish.AddComponent<AudioSource>();
         finish.AddComponent<FinishBox>().finishSnd = Clip("finish");
@@ -288,8 +327,9 @@ public static class Levels
         MainCamera();
 
         var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
-        game.dbCar = CarPrefab(dbcarpos.transform);
+        game.dbCar = CarPrefab(online ? null : dbcarpos.transform);
         game.assignMultiplayerMode = "race";
+        if (online) RaceRoom(game.dbCar);
         Career();
         InGameUI();
     }

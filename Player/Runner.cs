@@ -18,6 +18,7 @@ public class Runner
     public void Start(string level)
     {
         Host.Reset();
+        PhotonNetwork.Disconnect();
         Levels.Register();
         Host.LoadLevelNow(level);
     }
@@ -93,6 +94,7 @@ public class Runner
             }
             if (all > 1) output.WriteLine(PathOf(row) + ": " + lit + "/" + all + " lit");
         }
+        foreach (var l in UnityEngine.Object.FindObjectsOfType<Light>()) if (l.enabled) output.WriteLine("light: " + PathOf(l.transform));
         foreach (var s in UnityEngine.Object.FindObjectsOfType<Slider>()) output.WriteLine(s.name + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture));
         foreach (var b in UnityEngine.Object.FindObjectsOfType<Button>())
         {

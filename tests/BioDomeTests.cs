@@ -11,6 +11,10 @@ public class BioDomeTests
     internal static Runner Load(string level, StringWriter log, string dataDir = null)
     {
         Application.persistentDataPath = dataDir ?? Directory.CreateTempSubdirectory("carcombat").FullName;
+        // A fresh start of the game's own statics, as a new Player process has them.
+        Game.dbNetOff = false;
+        MainMenu.pRoomName = null;
+        phpLogin.logged = phpLogin.isGuest = phpLogin.lockForms = false;
         var runner = new Runner(log);
         runner.Start(level);
         return runner;

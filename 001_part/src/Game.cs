@@ -352,6 +352,8 @@ public void Awake(){
 			respawnDelay= 4.0f;
 			reqLevelCars= new int[1];
 			reqRankCars= new int[1];
+			baseCarUpgrades= new Array();
+			baseCarUpgrades[0]= new int[totalUpgrades];
 			speedometerVers= 2;
 			xpCoef= (float).1;
 			calcLevelDivider= 100;

@@ -7,7 +7,6 @@ using Photon;
 public class GameManagerRace : GameManager
 {
 
-    private Car[] sortedPlayerList;
     public Stoplight stoplight;
     public Texture bgResultsRace;
     public int bgResultsRace_Ypos;
@@ -126,7 +125,7 @@ public class GameManagerRace : GameManager
 
 
         // chosenCarNum is 1-based into playerPrefabs.
-        if (Game.chosenCarNum - 1 > playerPrefabs.Length)
+        if (Game.chosenCarNum - 1 >= playerPrefabs.Length)
         {
             print(">>>>>>>>>>>>>>>>>>>>>>>> WARNING :  chosenCar does not exist!");
             Game.chosenCarNum = 1;
@@ -337,9 +336,7 @@ public class GameManagerRace : GameManager
                 if (g.startTimeRaceCountdown > 0)
                 {
                     print("__NEW startTime:" + g.startTimeRaceCountdown);
-                    // This writes the key "startTime", while joining clients read
-                    // "startTimeRaceCountdown" (set in StartGame), so the two keys are separate.
-                    PhotonNetwork.room.customProperties["startTime"] = g.startTimeRaceCountdown;
+                    PhotonNetwork.room.customProperties["startTimeRaceCountdown"] = g.startTimeRaceCountdown;
                     PhotonNetwork.room.SetCustomProperties(PhotonNetwork.room.customProperties);
                     break;
 						

@@ -10,10 +10,13 @@ namespace UnityEngine
         public int maximumLOD = -1;
     }
 
-    public class Texture : Object { }
+    public class Texture : Object
+    {
+        public int width, height;
+    }
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
         // Nothing is drawn, so the pixels are not kept.
         public void SetPixel(int x, int y, Color c) { }
         public void Apply() { }
@@ -71,7 +74,7 @@ namespace UnityEngine
         }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { public bool updateWhenOffscreen; }
 
     public class Light : Behaviour
     {

@@ -37,12 +37,15 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>An asset that Resources.Load finds by this path (prefabs the code loads by name).</summary>
+        public static void RegisterResource(string path, Object asset) { Resources.registered[path] = asset; }
+
         /// <summary>Clears the whole engine state (levels, scene, time, input): a fresh start.</summary>
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); pendingDestroy.Clear(); coroutines.Clear(); startQueue.Clear();
-            levels.Clear(); loading = 0; levelLoaded = false; pendingLevel = null; ErrorCount = 0; QuitRequested = false;
+            levels.Clear(); Resources.registered.Clear(); loading = 0; levelLoaded = false; pendingLevel = null; ErrorCount = 0; QuitRequested = false;
             Time.Reset(); Input.Reset(); Physics.Reset(); Application.Reset();
         }
 

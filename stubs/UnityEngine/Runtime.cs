@@ -179,8 +179,11 @@ namespace UnityEngine
     /// <summary>Resources: text files under a Resources folder beside the program.</summary>
     public static class Resources
     {
+        internal static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
         public static Object Load(string path)
         {
+            Object asset;
+            if (registered.TryGetValue(path, out asset)) return asset;
             var dir = Path.Combine(AppContext.BaseDirectory, "Resources");
             foreach (var ext in new[] { ".json", ".txt" })
             {

@@ -114,7 +114,7 @@ public static class Levels
         box.gameObject.SetActive(false);
     }
 
-    /// <summary>The main camera with the CarCam and the HUD children that Game and Car look up.</summary>
+    /// <summary>The main camera with the CarCam and the HUD children that Game and Car look up (team stats too).</summary>
     static CarCam MainCamera()
     {
         var cam = Obj("Main Camera", null, new Vector3(0, 5, -10), typeof(Camera), typeof(AudioListener), typeof(CarCam));
@@ -127,6 +127,12 @@ public static class Levels
         Visual("HealthGreen", bar.transform, Vector3.zero);
         Label("txt_rank", t, new Vector3(0.8f, 0.5f, 2));
         Label("txt_staticInfo", t, new Vector3(0, 0.3f, 2));
+        foreach (var team in new[] { "StatsRedTeam", "StatsBlueTeam" })
+        {
+            var stats = Obj(team, t, new Vector3(team == "StatsRedTeam" ? -0.8f : 0.8f, 0.6f, 2));
+            Label("Kills", stats.transform, Vector3.zero);
+            Label("Flags", stats.transform, new Vector3(0, -0.1f, 0));
+        }
         Visual("screen_finish", t, new Vector3(0, -3, 2));
         Visual("screen_finish_completed", t, new Vector3(0, -3, 2));
         var carCam = cam.GetComponent<CarCam>();
@@ -134,7 +140,28 @@ public static class Levels
         return carCam;
     }
 
-    /// <summary>The race car prefab: body, wheels and their collider template, gun, nametag, health bar, sounds, skidmarks.</summary>
+    /// <summary>The gun's shot: an mgProjectile with its Bullet, the team glows and the blasts (placeholders);
+    /// it stops at cars and at untagged ground.</summary>
+    static GameObject ProjectilePrefab()
+    {
+        var shot = Host.Prefab("Projectile");
+        shot.AddComponent<MeshRenderer>();
+        var proj = shot.AddComponent<mgProjectile>();
+        proj.blueFX = Visual("blueFX", shot.transform, Vector3.zero);
+        proj.redFX = Visual("redFX", shot.transform, Vector3.zero);
+        proj.explodeDistThresh = 3;
+        proj.impactPrefab = Host.Prefab("Impact");
+        proj.impactPrefabs = new GameObject[0];
+        proj.hitBlastFX = Host.Prefab("HitBlast");
+        proj.damageBlast = Host.Prefab("DamageBlast");
+        proj.damageBlastBIG = Host.Prefab("DamageBlastBIG");
+        proj.fx_splash = Host.Prefab("Splash");
+        shot.AddComponent<Bullet>().impactObjects.Add(Host.Prefab("Untagged"));
+        return shot;
+    }
+
+    /// <summary>The race car prefab: body, wheels and their collider template, gun, nametag, health bar, sounds, skidmarks,
+    /// the ram zone, and what its explosion throws.</summary>
     static Car CarPrefab(Transform spawnPos)
     {
         var skid = Host.Prefab("Skidmarks");
@@ -143,6 +170,7 @@ public static class Levels
         var skidmarks = skid.GetComponent<Skidmarks>();
 
         var root = Host.Prefab("Car");
+        root.layer = LayerMask.NameToLayer("Vehicle");
         var t = root.transform;
         var rb = root.AddComponent<Rigidbody>();
         rb.mass = 1000;
@@ -154,9 +182,11 @@ public static class Levels
         root.AddComponent<CrashController>();
 
         Visual("BodyMesh", Visual("Body", t, Vector3.zero).transform, Vector3.zero);
-        var gun = Visual("gun", t, new Vector3(0, 1.5f, 0));
+        var gun = Visual("gun", t, new Vector3(0, 2, 0));
         Visual("GunVis", gun.transform, Vector3.zero);
         gun.AddComponent<mgGun>().weapons = new[] { gun.AddComponent<WeaponLauncher>() };
+        gun.GetComponent<WeaponLauncher>().projectile = ProjectilePrefab();
+        Box("DmgZone", t, new Vector3(0, 0.9f, 2.3f), new Vector3(2.2f, 1, 0.8f), true).AddComponent<CarDmgZone>();
         Obj("Nametag", t, new Vector3(0, 2.5f, 0), typeof(MeshRenderer), typeof(TextMesh), typeof(Nametag));
         var bar = Obj("HealthBar", t, new Vector3(0, 3, 0), typeof(MeshRenderer), typeof(Healthbar));
         Visual("HealthGreen", bar.transform, Vector3.zero);
@@ -182,6 +212,15 @@ public static class Levels
         car.wheelCollider = template.GetComponent<WheelCollider>();
         car.wheelCollider.radius = 0.4f;
         car.wheelCollider.suspensionDistance = 0.2f;
+
+        car.fx_spark = Host.Prefab("Sparks");
+        car.fx_explode = Host.Prefab("Explosion");
+        car.fx_explode.AddComponent<ParticleEmitter>();
+        car.fx_explode.AddComponent<ExplosionDamage>();
+        var tire = Host.Prefab("BlastTire");
+        tire.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.3f);
+        tire.AddComponent<BlastTire>().fireFX = Host.Prefab("TireFire");
+        car.BlastTire = tire.AddComponent<Rigidbody>();
 
         car.spawnPos = spawnPos;
         car.skidmarks_Street = car.skidmarks_Dirt = car.skidmarks_Snow = skidmarks;
@@ -322,9 +361,9 @@ public static class Levels
         var finish = Box("FinishBox", null, new Vector3(0, 2, 300), new Vector3(40, 8, 4), true);
         finish.AddComponent<AudioSource>();
         finish.AddComponent<FinishBox>().finishSnd = Clip("finish");
-        Label("infoTxt", null, new Vector3(0, 3, 5));
+        // The messages and damage numbers float in front of the camera.
+        Label("infoTxt", MainCamera().transform, new Vector3(0, 0.1f, 2));
         Label("clockTxt", null, new Vector3(0, 4, 5));
-        MainCamera();
 
         var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
         game.dbCar = CarPrefab(online ? null : dbcarpos.transform);

@@ -74,7 +74,7 @@ public class Runner
         return c;
     }
 
-    /// <summary>What the last frame shows: IMGUI texts and buttons, active uGUI texts and buttons, TextMesh texts.</summary>
+    /// <summary>What the last frame shows: IMGUI texts and buttons, active uGUI texts and buttons, health bars, TextMesh texts.</summary>
     public void Screen()
     {
         foreach (var l in GUIHost.LastFrame) output.WriteLine(l);
@@ -93,6 +93,13 @@ public class Runner
                 if (image.color.a > 0) lit++;
             }
             if (all > 1) output.WriteLine(PathOf(row) + ": " + lit + "/" + all + " lit");
+        }
+        // Floating health bars while shown: the green part's height, 1 for full health.
+        foreach (var bar in UnityEngine.Object.FindObjectsOfType<Healthbar>())
+        {
+            var green = bar.transform.Find("HealthGreen");
+            if (green != null && green.GetComponent<Renderer>().enabled)
+                output.WriteLine(PathOf(bar.transform) + ": " + green.localScale.y.ToString("0.##", CultureInfo.InvariantCulture));
         }
         foreach (var l in UnityEngine.Object.FindObjectsOfType<Light>()) if (l.enabled) output.WriteLine("light: " + PathOf(l.transform));
         foreach (var s in UnityEngine.Object.FindObjectsOfType<Slider>()) output.WriteLine(s.name + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture));

@@ -193,7 +193,7 @@ public class Bullet : MonoBehaviour
 							else{
 							print("HIT: " + hit.transform.name + ":" + hit.transform.tag + "  doDamage=" + doDamage);
 							if (hit.transform.gameObject.layer == LayerMask.NameToLayer("Vehicle")){
-								mgProj.causeDamage(otherCar,-mgProj.dmgCoef + mgProj.car.damageUpgrade);
+								mgProj.causeDamage(otherCar,-(mgProj.dmgCoef + mgProj.car.damageUpgrade));
 
 
 								}

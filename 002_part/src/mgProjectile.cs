@@ -266,8 +266,9 @@ public class mgProjectile : MonoBehaviour
 						print ("WARNING: SINGLE-PLAYER MODE!");
 						// Single-player damage grows toward the centre, e.g. threshold 10,
 						// distance 4, coef 4 gives -5-24 = -29; beyond the threshold it shrinks
-						// and may turn positive.
+						// to none.
 						dmg = -5.0f - (explodeDistThresh - actualDist) * dmgCoef; //damage is smaller from distance.
+						if (dmg > 0) dmg = 0; //no healing
 						
 						//don't damage local player so much
 						if (tc.isPlayer) tc.addHealth(dmg * 0.1f); //10%

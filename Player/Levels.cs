@@ -261,11 +261,12 @@ public static class Levels
     }
 
     /// <summary>A race in a room of the lobby: the Photon object with GameManagerRace, the start, the
-    /// stoplight, and the networked car prefab in Resources.</summary>
+    /// stoplight, and the networked car prefab (with the speed report, HackOff) in Resources.</summary>
     static void RaceRoom(Car car)
     {
         car.gameObject.AddComponent<PhotonView>();
         car.gameObject.AddComponent<NetCar>();
+        car.gameObject.AddComponent<HackOff>();
         Host.RegisterResource(car.name, car.gameObject);
         Obj("startpos", null, new Vector3(0, 0, 5));
         var photon = Obj("Photon", null, Vector3.zero, typeof(PhotonView), typeof(GameManagerRace), typeof(CarManager), typeof(ChatVik));

@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The lobby, on the Splash level's "Photon" object, shown once phpLogin has logged in: the games
-/// open in the lobby, the levels of Game.levelNames to create a game on or to join one by name,
-/// and the cars that the player's level and rank allow. The chosen level loads, and its
+/// The lobby, on the Splash level's "Photon" object, shown once phpLogin has logged in: the player's
+/// level, XP and rank, the games open in the lobby, the levels of Game.levelNames to create a game
+/// on or to join one by name, and the cars that the player's level and rank allow. The chosen level loads, and its
 /// GameManager creates (pIsHost) or joins the room pRoomName.
 /// </summary>
 public class MainMenu : MonoBehaviour
@@ -23,6 +23,8 @@ public class MainMenu : MonoBehaviour
 		GUILayout.BeginArea(new Rect(Screen.width / 2 - 150, 20, 300, Screen.height - 40));
 		GUILayout.BeginVertical();
 
+		// The player's standing, as phpLogin has it from the backend.
+		GUILayout.Label(PhotonNetwork.playerName + " - Level " + phpLogin.curLevel + ", XP " + phpLogin.xp + "/" + phpLogin.xpNeeded + ", Rank " + phpLogin.curRank);
 		GUILayout.Label("Games:");
 		foreach (RoomInfo room in PhotonNetwork.GetRoomList())
 		{

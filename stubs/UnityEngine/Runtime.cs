@@ -224,10 +224,20 @@ namespace UnityEngine
         internal byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); } }
     }
 
-    /// <summary>WWW over real HTTP (HttpClient honours http_proxy); an asset bundle is a blank placeholder.</summary>
+    /// <summary>WWW over real HTTP through the proxy that http_proxy names; an asset bundle is a blank placeholder.</summary>
     public class WWW : IDisposable
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+        static HttpClient client;
+        static string clientProxy;
+        // The proxy is read at each request, so that setting http_proxy points the game's addresses elsewhere.
+        static HttpClient Client()
+        {
+            var proxy = Environment.GetEnvironmentVariable("http_proxy");
+            if (client != null && proxy == clientProxy) return client;
+            clientProxy = proxy;
+            var handler = new HttpClientHandler { UseProxy = !string.IsNullOrEmpty(proxy), Proxy = string.IsNullOrEmpty(proxy) ? null : new System.Net.WebProxy(proxy) };
+            return client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(20) };
+        }
         readonly System.Threading.Tasks.Task task;
         readonly string url;
         byte[] body;
@@ -237,6 +247,7 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
+            var client = Client();
             task = System.Threading.Tasks.Task.Run(async () =>
             {
                 try

@@ -12,6 +12,7 @@ public static class Levels
         Host.RegisterLevel("Splash", Splash);
         Host.RegisterLevel("Garage", Garage);
         Host.RegisterLevel("BioDome", BioDome);
+        Host.RegisterLevel("Outpost", Outpost);
     }
 
     // ---- building helpers ----
@@ -264,9 +265,7 @@ public static class Levels
     /// stoplight, and the networked car prefab in Resources.</summary>
     static void RaceRoom(Car car)
     {
-        car.gameObject.AddComponent<PhotonView>();
-        car.gameObject.AddComponent<NetCar>();
-        Host.RegisterResource(car.name, car.gameObject);
+        NetPrefab(car);
         Obj("startpos", null, new Vector3(0, 0, 5));
         var photon = Obj("Photon", null, Vector3.zero, typeof(PhotonView), typeof(GameManagerRace), typeof(CarManager), typeof(ChatVik));
         var manager = photon.GetComponent<GameManagerRace>();
@@ -281,6 +280,14 @@ public static class Levels
         stoplight.greenLight = Obj("greenLight", stoplight.transform, Vector3.zero, typeof(Light)).GetComponent<Light>();
         stoplight.snd_ignition = Clip("ignition"); stoplight.snd_Count = Clip("count");
         stoplight.snd_Go = Clip("go"); stoplight.snd_Gunshot = Clip("gunshot");
+    }
+
+    /// <summary>The car as a networked prefab in Resources, for PhotonNetwork.Instantiate.</summary>
+    static void NetPrefab(Car car)
+    {
+        car.gameObject.AddComponent<PhotonView>();
+        car.gameObject.AddComponent<NetCar>();
+        Host.RegisterResource(car.name, car.gameObject);
     }
 
     /// <summary>The garage: five upgrade rows, colours, car selection, money, Buy and Start.</summary>
@@ -332,5 +339,50 @@ public static class Levels
         if (online) RaceRoom(game.dbCar);
         Career();
         InGameUI();
+    }
+
+    /// <summary>Outpost: the arena of two teams, capture the flag, played in a room of the lobby. The red
+    /// base (spawn z -20, flag z 0) faces the blue one (flag z 100, spawn z 120) along z.</summary>
+    static void Outpost()
+    {
+        Box("ground", null, new Vector3(0, -0.5f, 50), new Vector3(2000, 1, 2000), false);
+        Base("red", -20, 0);
+        Base("blue", 120, 100);
+        Label("infoTxt", null, new Vector3(0, 3, 5));
+        Label("clockTxt", null, new Vector3(0, 4, 5));
+        var cam = MainCamera().transform;
+        Obj("eventCam", cam, Vector3.zero, typeof(Camera));
+        foreach (var team in new[] { "Red", "Blue" })
+        {
+            var stats = Visual("Stats" + team + "Team", cam, new Vector3(team == "Red" ? -0.8f : 0.8f, 0.7f, 2));
+            Label("Kills", stats.transform, Vector3.zero);
+            Label("Flags", stats.transform, new Vector3(0, -0.1f, 0));
+        }
+
+        var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
+        game.assignMultiplayerMode = "arena";
+        game.assignArenaMode = "ctf";
+        game.carsCanGrabFlag = true;
+        var car = CarPrefab(null);
+        NetPrefab(car);
+        var photon = Obj("Photon", null, Vector3.zero, typeof(PhotonView), typeof(GameManager), typeof(CarManager), typeof(ChatVik));
+        photon.GetComponent<GameManager>().playerPrefabs = new[] { car.gameObject };
+        Chat(photon);
+    }
+
+    /// <summary>A team's base: its capture trigger, fireworks, marker and force field, its flag at flagZ, its spawn point.</summary>
+    static void Base(string team, float z, float flagZ)
+    {
+        var root = Obj("BaseTeam-" + team, null, new Vector3(0, 0, z)).transform;
+        Box("baseTrig-" + team, root, new Vector3(0, 2, 0), new Vector3(20, 6, 10), true);
+        var fireworks = Obj("Fireworks", root, Vector3.zero, typeof(AudioSource), typeof(FinishBox)).GetComponent<FinishBox>();
+        fireworks.finishSnd = Clip("fireworks");
+        fireworks.ps1 = Visual("ps1", fireworks.transform, new Vector3(0, 10, 0));
+        Obj("Basetag", root, Vector3.zero, typeof(Basetag)).GetComponent<Basetag>().icon = new Texture2D(22, 22) { name = "base-" + team };
+        Visual("ForceField-" + team, root, Vector3.zero).tag = "ForceField-" + team;
+        Obj("spawnPos_" + team, null, new Vector3(0, 0, z)).transform.rotation = Quaternion.Euler(0, team == "red" ? 0 : 180, 0);
+        var flag = Box("flag-" + team, null, new Vector3(0, 1.5f, flagZ), new Vector3(12, 3, 2), true);
+        flag.AddComponent<Flag>();
+        flag.AddComponent<Flagtag>().icon = new Texture2D(24, 24) { name = "flag-" + team };
     }
 }

@@ -47,8 +47,9 @@ public partial class Flag : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A captured flag is parked at the base. Its collider is on, but Car.grabFlag refuses it while
-	/// attachedToBase, until the next drop.
+	/// A captured flag is parked at the capturing team's base (Car.captureFlag, and NetCar's replay
+	/// of a capture). Its collider is on, but Car.grabFlag refuses it while attachedToBase, until the
+	/// next drop.
 	/// </summary>
 	public virtual void attachTo(GameObject @base)
 	{

@@ -571,8 +571,8 @@ public class NetCar : Photon.MonoBehaviour
 				print ("This might be a CHEATER! (IGNORING)");
 				return;
 			}
-			tlfw=Time.time;
 		}
+		tlfw=Time.time;
 		
 		Car winCar=g.getCarNamed(winningCarName);
 	
@@ -581,7 +581,7 @@ public class NetCar : Photon.MonoBehaviour
 			return;
 		}
 		if(winCar.flagAttached){
-			winCar.flagAttached.attachTo(GameObject.Find("BaseTeam-"+winCar.enemyTeamName));
+			winCar.flagAttached.attachTo(GameObject.Find("BaseTeam-"+winCar.teamName));
 			winCar.flagAttached=null;
 		}
 
@@ -868,7 +868,7 @@ public class NetCar : Photon.MonoBehaviour
 			
 			// assist flag bonus
 			if(Game.arenaMode=="ctf"){
-				Car otherPlayerFlagger=g.getTeamFlagger(g.player.teamName);
+				Car otherPlayerFlagger=g.getTeamFlagger(g.player.enemyTeamName);
 				
 				if(otherPlayerFlagger!=null && otherPlayerFlagger!=g.player){
 					

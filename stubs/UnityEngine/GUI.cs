@@ -222,7 +222,8 @@ namespace UnityEngine
 
         public static void Box(Rect position, string text) { DoBox(text); }
 
-        public static void DrawTexture(Rect position, Texture image) { }
+        /// <summary>A drawn image shows on the host's screen as its name in brackets.</summary>
+        public static void DrawTexture(Rect position, Texture image) { if (image != null) GUIHost.Record("(" + image.name + ")"); }
 
         public static bool Button(Rect position, string text) { return DoButton(text); }
         public static bool Button(Rect position, Texture image) { return DoButton(image == null ? null : image.name); }

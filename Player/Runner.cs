@@ -94,12 +94,12 @@ public class Runner
             }
             if (all > 1) output.WriteLine(PathOf(row) + ": " + lit + "/" + all + " lit");
         }
-        // Floating health bars while shown: the green part's height, 1 for full health.
+        // Cars' floating health bars while shown: the green part's height, 1 for full health.
         foreach (var bar in UnityEngine.Object.FindObjectsOfType<Healthbar>())
         {
             var green = bar.transform.Find("HealthGreen");
             if (green != null && green.GetComponent<Renderer>().enabled)
-                output.WriteLine(PathOf(bar.transform) + ": " + green.localScale.y.ToString("0.##", CultureInfo.InvariantCulture));
+                output.WriteLine(bar.GetComponentInParent<Car>().nickname + " health bar: " + green.localScale.y.ToString("0.##", CultureInfo.InvariantCulture));
         }
         foreach (var l in UnityEngine.Object.FindObjectsOfType<Light>()) if (l.enabled) output.WriteLine("light: " + PathOf(l.transform));
         foreach (var s in UnityEngine.Object.FindObjectsOfType<Slider>()) output.WriteLine(s.name + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture));

@@ -54,7 +54,7 @@ public class CombatTests
         Assert.True(Bot(2).health < 95, "Bot 2 at " + Bot(2).health);
         string screen = Screen();
         Assert.Contains("infoTxt(Clone): -4", screen);
-        Assert.Matches(@"Car\(Clone\)0/HealthBar: 0\.9", screen);
+        Assert.Matches(@"Bot 2 health bar: 0\.9", screen);
         Assert.Equal(0, Host.ErrorCount);
     }
 

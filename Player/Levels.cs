@@ -13,6 +13,7 @@ public static class Levels
         Host.RegisterLevel("Garage", Garage);
         Host.RegisterLevel("BioDome", BioDome);
         Host.RegisterLevel("Outpost", Outpost);
+        Host.RegisterLevel("Underground", Underground);
     }
 
     // ---- building helpers ----
@@ -352,12 +353,7 @@ public static class Levels
         Label("clockTxt", null, new Vector3(0, 4, 5));
         var cam = MainCamera().transform;
         Obj("eventCam", cam, Vector3.zero, typeof(Camera));
-        foreach (var team in new[] { "Red", "Blue" })
-        {
-            var stats = Visual("Stats" + team + "Team", cam, new Vector3(team == "Red" ? -0.8f : 0.8f, 0.7f, 2));
-            Label("Kills", stats.transform, Vector3.zero);
-            Label("Flags", stats.transform, new Vector3(0, -0.1f, 0));
-        }
+        TeamStats(cam);
 
         var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
         game.assignMultiplayerMode = "arena";
@@ -379,10 +375,174 @@ public static class Levels
         fireworks.finishSnd = Clip("fireworks");
         fireworks.ps1 = Visual("ps1", fireworks.transform, new Vector3(0, 10, 0));
         Obj("Basetag", root, Vector3.zero, typeof(Basetag)).GetComponent<Basetag>().icon = new Texture2D(22, 22) { name = "base-" + team };
-        Visual("ForceField-" + team, root, Vector3.zero).tag = "ForceField-" + team;
+        var forceField = Visual("ForceField-" + team, root, Vector3.zero);
+        forceField.tag = "ForceField-" + team;
+        forceField.AddComponent<FadeShader>();
         Obj("spawnPos_" + team, null, new Vector3(0, 0, z)).transform.rotation = Quaternion.Euler(0, team == "red" ? 0 : 180, 0);
         var flag = Box("flag-" + team, null, new Vector3(0, 1.5f, flagZ), new Vector3(12, 3, 2), true);
         flag.AddComponent<Flag>();
         flag.AddComponent<Flagtag>().icon = new Texture2D(24, 24) { name = "flag-" + team };
+    }
+
+    /// <summary>The camera's team stats texts, Kills and Flags of each team.</summary>
+    static void TeamStats(Transform cam)
+    {
+        foreach (var team in new[] { "Red", "Blue" })
+        {
+            var stats = Visual("Stats" + team + "Team", cam, new Vector3(team == "Red" ? -0.8f : 0.8f, 0.7f, 2));
+            Label("Kills", stats.transform, Vector3.zero);
+            Label("Flags", stats.transform, new Vector3(0, -0.1f, 0));
+        }
+    }
+
+    /// <summary>Underground: on foot, in a room of the lobby. The soldier starts at spawnPos_red (z 0) facing +z with
+    /// a pick-up car at SpawnCar1 (x 8); walking into the MonsterTrigger (z 10) wakes the bugs (z 25 and 30).</summary>
+    static void Underground()
+    {
+        Box("ground", null, new Vector3(0, -0.5f, 0), new Vector3(400, 1, 400), false);
+        Label("infoTxt", null, new Vector3(0, 3, 5));
+        Label("clockTxt", null, new Vector3(0, 4, 5));
+        var cam = MainCamera().transform;
+        Obj("CoolCam", cam, Vector3.zero, typeof(Camera));
+        TeamStats(cam);
+        Obj("spawnPos_red", null, Vector3.zero);
+        Obj("spawnPos_blue", null, new Vector3(0, 0, -40));
+        Obj("EnableHelper", null, Vector3.zero).tag = "EnableHelper";
+        Obj("HealthText", null, Vector3.zero, typeof(GUIText), typeof(HealthText));
+        Obj("SpawnCar1", null, new Vector3(8, 0, 0), typeof(TypeTag)).tag = "SpawnCar";
+        GameObject deadBug = Ragdoll("DeadBug"), bugBlast = Host.Prefab("BugBlast");
+        var bugs = new[] { Bug("Bug1", new Vector3(0, 0, 25), deadBug, bugBlast), Bug("Bug2", new Vector3(4, 0, 30), deadBug, bugBlast) };
+        Box("MonsterTrigger", null, new Vector3(0, 1, 10), new Vector3(20, 4, 1), true).AddComponent<MonsterTrigger>().npcsToTrigger = bugs;
+
+        var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
+        game.assignMultiplayerMode = "arena";
+        var pickUp = CarPrefab(null);
+        pickUp.isPickUp = true;
+        var soldier = Soldier();
+        NetPrefab(soldier);
+        var photon = Obj("Photon", null, Vector3.zero, typeof(PhotonView), typeof(GameManager), typeof(CarManager), typeof(ChatVik));
+        photon.GetComponent<GameManager>().playerPrefabs = new[] { soldier.gameObject };
+        photon.GetComponent<CarManager>().carPrefabs = new[] { pickUp.gameObject };
+        Chat(photon);
+    }
+
+    /// <summary>A dead body: a rigid body with a head that RagdollController follows.</summary>
+    static GameObject Ragdoll(string name)
+    {
+        var body = Host.Prefab(name);
+        body.AddComponent<Rigidbody>();
+        body.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
+        body.AddComponent<RagdollController>().headT = Obj("Head", body.transform, new Vector3(0, 0.5f, 0)).transform;
+        return body;
+    }
+
+    /// <summary>A bug (bmStatus, tagged bmBug) of 60 Hp regenerating 5 a second.</summary>
+    static GameObject Bug(string name, Vector3 pos, GameObject deadBody, GameObject blast)
+    {
+        var bug = Box(name, null, pos + new Vector3(0, 1, 0), new Vector3(2, 2, 2), false);
+        bug.tag = "bmBug";
+        var status = bug.AddComponent<bmStatus>();
+        status.Hp = status.Hpmax = 60;
+        status.Hpregen = 5;
+        status.RootBody = bug;
+        status.Oldbody = Visual("Body", bug.transform, Vector3.zero);
+        status.Deadbody = deadBody;
+        status.DeadbodyExplosion = blast;
+        status.Hitsound = new[] { Clip("bugHit") };
+        return bug;
+    }
+
+    /// <summary>The on-foot player: the infantry Car on a CharacterController, with its motor, mouse looks (body and
+    /// head), damage, EnableHelper and gun; the head (CameraBob) holds the flashlight and the weapon camera with the
+    /// WeaponManager and its four weapons.</summary>
+    static Car Soldier()
+    {
+        var root = Host.Prefab("Soldier");
+        root.layer = LayerMask.NameToLayer("Player");
+        root.AddComponent<CharacterController>().center = new Vector3(0, 1, 0);
+        var car = root.AddComponent<Car>();
+        car.type = "infantry";
+        car.carTypeNum = 0;
+        var helper = root.AddComponent<EnableHelper>();
+        helper.fpsController = root.AddComponent<FPScontroller>();
+        helper.mouseLook1 = root.AddComponent<FPSMouseLook>();
+        helper.mouseLook1.axes = FPSMouseLook.RotationAxes.MouseX;
+        root.AddComponent<PlayerDamage>().ragdoll = Ragdoll("DeadSoldier");
+        var gun = Obj("gun", root.transform, new Vector3(0, 1.5f, 0), typeof(mgGun));
+        gun.GetComponent<mgGun>().weapons = new[] { gun.AddComponent<WeaponLauncher>() };
+
+        var head = Obj("Head", root.transform, new Vector3(0, 1.6f, 0), typeof(CameraBob), typeof(FPSMouseLook));
+        helper.mouseLook2 = head.GetComponent<FPSMouseLook>();
+        helper.mouseLook2.axes = FPSMouseLook.RotationAxes.MouseY;
+        var flashlight = Obj("Flashlight", head.transform, Vector3.zero, typeof(Light), typeof(AudioSource), typeof(Flashlight)).GetComponent<Flashlight>();
+        flashlight.flashLight = flashlight.GetComponent<Light>();
+        flashlight.OnOffAudio = Clip("flashlight");
+        var weaponCam = Obj("Weapon Camera", head.transform, Vector3.zero, typeof(Camera), typeof(WeaponManager), typeof(AmmoDisplay));
+        helper.weaponManager = weaponCam.GetComponent<WeaponManager>();
+
+        var mg = Weapon("MachineGun", weaponCam.transform, WeaponScript.gunType.MACHINE_GUN, false);
+        mg.machineGun.bulletsPerClip = 30;
+        mg.machineGun.clips = 40;
+        mg.machineGun.fireRate = 0.1f;
+        mg.machineGun.muzzleFlash = Visual("MuzzleFlash", mg.firePoint, Vector3.zero);
+        mg.machineGun.pointLight = Obj("MuzzleLight", mg.firePoint, Vector3.zero, typeof(Light)).GetComponent<Light>();
+        mg.machineGun.pointLight.enabled = false;
+        mg.machineGun.fireSound = Clip("mgFire");
+        mg.machineGun.reloadSound = Clip("mgReload");
+
+        var launcher = Weapon("GrenadeLauncher", weaponCam.transform, WeaponScript.gunType.GRENADE_LAUNCHER, true);
+        var grenade = Host.Prefab("Grenade");
+        grenade.AddComponent<SphereCollider>().radius = 0.2f;
+        launcher.grenadeLauncher.projectile = grenade.AddComponent<Rigidbody>();
+        var explosion = Host.Prefab("Explosion");
+        explosion.AddComponent<ParticleEmitter>();
+        explosion.AddComponent<ExplosionDamage>();
+        grenade.AddComponent<Projectile>().explosion = explosion;
+        launcher.grenadeLauncher.ammoCount = 3;
+        launcher.grenadeLauncher.fireSound = Clip("grenadeFire");
+        launcher.grenadeLauncher.reloadSound = Clip("grenadeReload");
+        launcher.gameObject.AddComponent<AmmoDeactivator>().objectsToDeactivate.Add(Visual("Grenade", launcher.firePoint, Vector3.zero));
+
+        var shotgun = Weapon("Shotgun", weaponCam.transform, WeaponScript.gunType.SHOTGUN, true);
+        shotgun.ShotGun.bullet = Pellet("Pellet", 500, 1).transform;
+        shotgun.ShotGun.bulletsPerClip = 6;
+        shotgun.ShotGun.clips = 12;
+        shotgun.ShotGun.fireSound = Clip("shotgunFire");
+        shotgun.ShotGun.reloadSound = Clip("shotgunReload");
+        shotgun.ShotGun.smoke = Obj("Smoke", shotgun.firePoint, Vector3.zero, typeof(ParticleEmitter)).GetComponent<ParticleEmitter>();
+
+        var knife = Weapon("Knife", weaponCam.transform, WeaponScript.gunType.KNIFE, true);
+        knife.knife.bullet = Pellet("Stab", 100, 0.05f).transform;
+        knife.knife.delayTime = 0.1f;
+        knife.knife.fireSound = Clip("knife");
+        return car;
+    }
+
+    /// <summary>A weapon of the soldier: its WeaponScript, launcher, fire point and animated model.</summary>
+    static WeaponScript Weapon(string name, Transform parent, WeaponScript.gunType type, bool singleFire)
+    {
+        var weapon = Obj(name, parent, new Vector3(0.3f, -0.3f, 0.5f), typeof(AudioSource), typeof(WeaponScript)).GetComponent<WeaponScript>();
+        weapon.GunType = type;
+        weapon.singleFire = singleFire;
+        weapon.Recoil = true;
+        Obj("WeaponLauncher", weapon.transform, Vector3.zero, typeof(WeaponLauncher));
+        weapon.firePoint = Obj("FirePoint", weapon.transform, new Vector3(0, 0, 0.5f)).transform;
+        Obj("Model", weapon.transform, Vector3.zero, typeof(MeshRenderer), typeof(Animation), typeof(WeaponAnimation));
+        return weapon;
+    }
+
+    /// <summary>A bullet of the shotgun or the knife (Bullet on an mgProjectile) of that speed, living life seconds,
+    /// that hits bugs (its impact object is named after their tag).</summary>
+    static GameObject Pellet(string name, int speed, float life)
+    {
+        var pellet = Host.Prefab(name);
+        var projectile = pellet.AddComponent<mgProjectile>();
+        projectile.blueFX = Visual("blueFX", pellet.transform, Vector3.zero);
+        projectile.redFX = Visual("redFX", pellet.transform, Vector3.zero);
+        var bullet = pellet.AddComponent<Bullet>();
+        bullet.speed = speed;
+        bullet.life = life;
+        bullet.impactObjects.Add(Host.Prefab("bmBug"));
+        return pellet;
     }
 }

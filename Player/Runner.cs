@@ -74,7 +74,7 @@ public class Runner
         return c;
     }
 
-    /// <summary>What the last frame shows: IMGUI texts and buttons, active uGUI texts and buttons, TextMesh texts.</summary>
+    /// <summary>What the last frame shows: IMGUI texts and buttons, active uGUI texts and buttons, TextMesh and GUIText texts, GUITexture images.</summary>
     public void Screen()
     {
         foreach (var l in GUIHost.LastFrame) output.WriteLine(l);
@@ -106,6 +106,9 @@ public class Runner
             var r = m.GetComponent<Renderer>();
             if ((r == null || r.enabled) && !string.IsNullOrEmpty(m.text)) output.WriteLine(m.name + ": " + m.text);
         }
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<GUIText>()) if (t.enabled && t.text.Length > 0) output.WriteLine(t.name + ": " + t.text);
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<GUITexture>())
+            if (t.enabled && t.texture != null) output.WriteLine(string.Format(CultureInfo.InvariantCulture, "image: {0} (alpha {1:0.##})", PathOf(t.transform), t.color.a));
     }
 
     static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }

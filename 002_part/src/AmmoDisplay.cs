@@ -29,7 +29,7 @@ public class AmmoDisplay : MonoBehaviour
 		// selection nothing is drawn.
 		if (!weaponscript) { return; }
 		
-		if (weaponscript.GunType == WeaponScript.gunType.MACHINEGUN)
+		if (weaponscript.GunType == WeaponScript.gunType.MACHINE_GUN)
 		{
 			bulletsLeft = weaponscript.machineGun.bulletsLeft;
 			clips       = weaponscript.machineGun.clips;

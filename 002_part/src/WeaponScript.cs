@@ -29,7 +29,7 @@ public class WeaponScript : MonoBehaviour {
 	WeaponLauncher weaponLauncher;
 	CharacterController controller;
 	FPSMouseLook mouseLook;
-	WalkSway walkSway;
+	CameraBob walkSway;
 	float defaultBobbingAmount;
 	GameObject managerObject;
 
@@ -189,7 +189,7 @@ public class WeaponScript : MonoBehaviour {
 	{
 		_mgGun = player.transform.FindChild("gun").GetComponent<mgGun>();
 		weaponLauncher = transform.FindChild("WeaponLauncher").GetComponent<WeaponLauncher>();
-		walkSway = transform.root.GetComponentInChildren<WalkSway>();
+		walkSway = transform.root.GetComponentInChildren<CameraBob>();
 
 		defaultBobbingAmount = walkSway.bobbingAmount;
 
@@ -313,15 +313,14 @@ public class WeaponScript : MonoBehaviour {
 			if(Input.GetMouseButtonDown(0) && canFire && !isReload && singleFire)
 				StartCoroutine(knifeOneShot());
 
-		// The reload key is gated on machineGun.clips for every gun type, so a shotgun can reload
-		// only while machineGun.clips is above 0.
-		if(Input.GetKeyDown(KeyCode.R) && !isReload && machineGun.clips > 0)
+		// Each gun reloads only from its own reserve.
+		if(Input.GetKeyDown(KeyCode.R) && !isReload)
 		{
-			if(GunType == gunType.MACHINE_GUN && machineGun.bulletsLeft != machineGun.bulletsPerClip)
+			if(GunType == gunType.MACHINE_GUN && machineGun.clips > 0 && machineGun.bulletsLeft != machineGun.bulletsPerClip)
 			{
 				StartCoroutine(machineGunReload());
 			}
-			if(GunType == gunType.SHOTGUN && ShotGun.bulletsLeft != ShotGun.bulletsPerClip)
+			if(GunType == gunType.SHOTGUN && ShotGun.clips > 0 && ShotGun.bulletsLeft != ShotGun.bulletsPerClip)
 			{
 				StartCoroutine(shotGunReload());
 			}
@@ -367,8 +366,7 @@ public class WeaponScript : MonoBehaviour {
 			if(Time.time - machineGun.fireRate > nextFireTime)
 				nextFireTime = Time.time - Time.deltaTime;
 			
-			// bulletsLeft is checked here but decremented only by code outside this method; if
-			// nothing decrements it, this loop is bounded only by the fireRate schedule.
+			// Each shot uses a round (machineGunShot), so the loop also ends with the clip.
 			while( nextFireTime < Time.time && machineGun.bulletsLeft != 0) {
 				StartCoroutine(machineGunShot());
 				nextFireTime += machineGun.fireRate;
@@ -395,6 +393,7 @@ public class WeaponScript : MonoBehaviour {
 			aimPos = _mgGun.netCar.correctAimPos;
 		}
 		_mgGun.shootAim(aimPos);
+		machineGun.bulletsLeft--;
 		
 		lastShot = Time.time;
 		audio.clip = machineGun.fireSound;
@@ -712,7 +711,7 @@ public class WeaponScript : MonoBehaviour {
 				// Each pellet gets a random tilt of up to errorAngle degrees per axis around the
 				// weapon's own rotation, which replaces the LookAt aim set above.
 				firePoint.rotation = Quaternion.Euler(UnityEngine.Random.insideUnitSphere * ShotGun.errorAngle) * transform.rotation;
-				GameObject instantiatedBullet = Instantiate(ShotGun.bullet, firePoint.position, firePoint.rotation) as GameObject;
+				Transform instantiatedBullet = Instantiate(ShotGun.bullet, firePoint.position, firePoint.rotation) as Transform;
 				if(instantiatedBullet)
 				{
 					instantiatedBullet.GetComponent<Bullet>().doDamage = true;
@@ -724,7 +723,7 @@ public class WeaponScript : MonoBehaviour {
 			for(int i=0; i < ShotGun.fractions; i++)
 			{
 				firePoint.rotation = Quaternion.Euler(UnityEngine.Random.insideUnitSphere * ShotGun.errorAngle) * transform.rotation;
-				GameObject instantiatedBullet = Instantiate(ShotGun.bullet, firePoint.position, firePoint.rotation) as GameObject;
+				Transform instantiatedBullet = Instantiate(ShotGun.bullet, firePoint.position, firePoint.rotation) as Transform;
 				if(instantiatedBullet)
 				{
 					instantiatedBullet.GetComponent<Bullet>().doDamage = true;
@@ -855,7 +854,7 @@ public class WeaponScript : MonoBehaviour {
 			
 			// The hit spawns after delayTime so it lines up with the swing animation.
 			yield return new WaitForSeconds(knife.delayTime);
-			GameObject instantiatedProjectile = Instantiate(knife.bullet, firePoint.position, firePoint.rotation) as GameObject; 
+			Transform instantiatedProjectile = Instantiate(knife.bullet, firePoint.position, firePoint.rotation) as Transform;
 			if(instantiatedProjectile != null)
 				instantiatedProjectile.GetComponent<Bullet>().doDamage = true;
 			lastShot = Time.time;

@@ -169,7 +169,7 @@ namespace UnityEngine
             if (loading == 0 && go.activeInHierarchy) AwakeComponent(c);
             return c;
         }
-        // As Unity's inspector does, a serialized array, list or string field is never null.
+        // As Unity's inspector does, a serialized array, list, string or serializable class field is never null.
         static void InspectorDefaults(object script)
         {
             for (var t = script.GetType(); t != null && !IsEngine(t); t = t.BaseType)
@@ -179,6 +179,7 @@ namespace UnityEngine
                     if (f.FieldType.IsArray) f.SetValue(script, System.Array.CreateInstance(f.FieldType.GetElementType(), 0));
                     else if (f.FieldType == typeof(string)) f.SetValue(script, "");
                     else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(script, Activator.CreateInstance(f.FieldType));
+                    else if (f.FieldType.IsClass && !typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(script, Activator.CreateInstance(f.FieldType));
                 }
         }
 

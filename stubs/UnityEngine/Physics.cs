@@ -121,8 +121,24 @@ namespace UnityEngine
         public float radius = 0.5f;
         public override Bounds bounds { get { return BoxBounds(center, Vector3.one * radius * 2f); } }
     }
-    // The on-foot player's collider: the scripts only switch it on and off.
-    public class CharacterController : Collider { }
+    // The on-foot player's collider, a box of height and radius about center: Move slides it by a motion
+    // and sets it on the top of a solid collider below its middle that it sinks into, keeping the
+    // velocity it moved at and whether it stands on something.
+    public class CharacterController : Collider
+    {
+        public Vector3 center;
+        public float height = 2f, radius = 0.5f;
+        public Vector3 velocity { get; private set; }
+        public bool isGrounded { get; private set; }
+        public override Bounds bounds { get { return BoxBounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
+        public void Move(Vector3 motion)
+        {
+            var start = transform.position;
+            transform.position = start + motion;
+            isGrounded = Physics.Settle(transform, bounds, c => c == this || Physics.Ignored(this, c));
+            velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
+        }
+    }
 
     public struct JointSpring { public float spring; }
     public struct WheelFrictionCurve { public float stiffness; }
@@ -204,7 +220,7 @@ namespace UnityEngine
         }
         static bool GetIgnoreLayerCollision(int a, int b) { return ignoredLayers.Contains(Math.Min(a, b) * 64L + Math.Max(a, b)); }
         public static void IgnoreCollision(Collider a, Collider b) { ignoredPairs.Add(new KeyValuePair<Collider, Collider>(a, b)); }
-        static bool Ignored(Collider a, Collider b)
+        internal static bool Ignored(Collider a, Collider b)
         {
             if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) return true;
             return ignoredPairs.Any(p => (p.Key == a && p.Value == b) || (p.Key == b && p.Value == a));
@@ -259,12 +275,18 @@ namespace UnityEngine
         {
             var own = BodyBounds(body);
             if (!own.HasValue) return false;
-            var b = own.Value;
+            bool grounded = Settle(body.transform, own.Value, c => c.attachedRigidbody == body || GetIgnoreLayerCollision(body.gameObject.layer, c.gameObject.layer), colliders);
+            if (grounded && body.velocity.y < 0) body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
+            return grounded;
+        }
+        /// <summary>Lifts what has the bounds b onto the top of a solid collider below its middle that it sinks into.</summary>
+        internal static bool Settle(Transform t, Bounds b, Func<Collider, bool> skip, List<Collider> colliders = null)
+        {
             bool grounded = false;
             float lift = 0;
-            foreach (var c in colliders)
+            foreach (var c in colliders ?? Colliders())
             {
-                if (!Solid(c) || c.attachedRigidbody == body || GetIgnoreLayerCollision(body.gameObject.layer, c.gameObject.layer)) continue;
+                if (!Solid(c) || skip(c)) continue;
                 var cb = c.bounds;
                 if (b.max.x <= cb.min.x || b.min.x >= cb.max.x || b.max.z <= cb.min.z || b.min.z >= cb.max.z) continue;
                 float top = cb.max.y;
@@ -275,8 +297,7 @@ namespace UnityEngine
                     lift = Mathf.Max(lift, top - b.min.y);
                 }
             }
-            if (lift > 0) body.transform.position += new Vector3(0, lift, 0);
-            if (grounded && body.velocity.y < 0) body.velocity = new Vector3(body.velocity.x, 0, body.velocity.z);
+            if (lift > 0) t.position += new Vector3(0, lift, 0);
             return grounded;
         }
 

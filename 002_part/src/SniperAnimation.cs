@@ -1,0 +1,6 @@
+/// <summary>
+/// A sniper rifle's animations: the same clips as any weapon's.
+/// </summary>
+public class SniperAnimation : WeaponAnimation
+{
+}

@@ -389,9 +389,9 @@ public static class Levels
         Box("ground", null, new Vector3(0, -0.5f, 50), new Vector3(2000, 1, 2000), false);
         Base("red", -20, 0);
         Base("blue", 120, 100);
-        Label("infoTxt", null, new Vector3(0, 3, 5));
         Label("clockTxt", null, new Vector3(0, 4, 5));
         var cam = MainCamera().transform;
+        Label("infoTxt", cam, new Vector3(0, 0.1f, 2));
         Obj("eventCam", cam, Vector3.zero, typeof(Camera));
         TeamStats(cam);
 
@@ -440,9 +440,9 @@ public static class Levels
     static void Underground()
     {
         Box("ground", null, new Vector3(0, -0.5f, 0), new Vector3(400, 1, 400), false);
-        Label("infoTxt", null, new Vector3(0, 3, 5));
         Label("clockTxt", null, new Vector3(0, 4, 5));
         var cam = MainCamera().transform;
+        Label("infoTxt", cam, new Vector3(0, 0.1f, 2));
         Obj("CoolCam", cam, Vector3.zero, typeof(Camera));
         TeamStats(cam);
         Obj("spawnPos_red", null, Vector3.zero);
@@ -510,6 +510,7 @@ public static class Levels
         root.AddComponent<PlayerDamage>().ragdoll = Ragdoll("DeadSoldier");
         var gun = Obj("gun", root.transform, new Vector3(0, 1.5f, 0), typeof(mgGun));
         gun.GetComponent<mgGun>().weapons = new[] { gun.AddComponent<WeaponLauncher>() };
+        gun.GetComponent<WeaponLauncher>().projectile = ProjectilePrefab();
 
         var head = Obj("Head", root.transform, new Vector3(0, 1.6f, 0), typeof(CameraBob), typeof(FPSMouseLook));
         helper.mouseLook2 = head.GetComponent<FPSMouseLook>();

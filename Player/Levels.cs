@@ -12,6 +12,7 @@ public static class Levels
         Host.RegisterLevel("Splash", Splash);
         Host.RegisterLevel("Garage", Garage);
         Host.RegisterLevel("BioDome", BioDome);
+        Host.RegisterLevel("TEST", Test);
     }
 
     // ---- building helpers ----
@@ -261,12 +262,14 @@ public static class Levels
     }
 
     /// <summary>A race in a room of the lobby: the Photon object with GameManagerRace, the start, the
-    /// stoplight, and the networked car prefab (with the speed report, HackOff) in Resources.</summary>
+    /// stoplight, the streamed map, and the networked car prefab (with the speed report, HackOff, and
+    /// the enemy nametag, DrawPlayerName) in Resources.</summary>
     static void RaceRoom(Car car)
     {
         car.gameObject.AddComponent<PhotonView>();
         car.gameObject.AddComponent<NetCar>();
         car.gameObject.AddComponent<HackOff>();
+        car.gameObject.AddComponent<DrawPlayerName>().guiSKin = new GUISkin();
         Host.RegisterResource(car.name, car.gameObject);
         Obj("startpos", null, new Vector3(0, 0, 5));
         var photon = Obj("Photon", null, Vector3.zero, typeof(PhotonView), typeof(GameManagerRace), typeof(CarManager), typeof(ChatVik));
@@ -282,6 +285,10 @@ public static class Levels
         stoplight.greenLight = Obj("greenLight", stoplight.transform, Vector3.zero, typeof(Light)).GetComponent<Light>();
         stoplight.snd_ignition = Clip("ignition"); stoplight.snd_Count = Clip("count");
         stoplight.snd_Go = Clip("go"); stoplight.snd_Gunshot = Clip("gunshot");
+        // The map and its music streamed from the backend: the bundle's map takes the place of the level's object.
+        Visual("BioDome", null, Vector3.zero);
+        var stream = Obj("Stream", null, Vector3.zero, typeof(StreamBundle)).GetComponent<StreamBundle>();
+        stream.loadMap = stream.loadMusic = true;
     }
 
     /// <summary>The garage: five upgrade rows, colours, car selection, money, Buy and Start.</summary>
@@ -333,5 +340,107 @@ public static class Levels
         if (online) RaceRoom(game.dbCar);
         Career();
         InGameUI();
+    }
+
+    /// <summary>TEST (a play level by its name, after the others): the player's car with float tires on
+    /// flooded ground, with the level scripts around it: streamed music and scene, culling seen from two
+    /// camera views (camSwap), animation sequences (one started with the level, one by a click), the
+    /// floating origin on the car, and the small scripts.</summary>
+    static void Test()
+    {
+        Box("ground", null, new Vector3(0, -0.5f, 0), new Vector3(1000, 1, 1000), false);
+        Visual("water", null, Vector3.zero).AddComponent<WaterShaderHelper>();
+        var dbcarpos = Obj("dbcarpos", null, Vector3.zero);
+        Label("infoTxt", null, new Vector3(0, 3, 5));
+        Label("clockTxt", null, new Vector3(0, 4, 5));
+        MainCamera();
+
+        var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
+        var car = CarPrefab(dbcarpos.transform);
+        car.hasFloatTires = true;
+        var wake = Host.Prefab("WakeSeg");
+        wake.AddComponent<MeshRenderer>();
+        car.wakeSeg = wake.AddComponent<WakeSeg>();
+        foreach (var spray in new[] { "wakeSprayL", "wakeSprayR" }) Obj(spray, car.transform, Vector3.zero, typeof(ParticleEmitter));
+        car.gameObject.AddComponent<WorldRecenter>().threshold = 60;
+        game.dbCar = car;
+        game.assignMultiplayerMode = "race";
+
+        // Streamed from the backend: the level's music and its additive scene.
+        Obj("Streams", null, Vector3.zero, typeof(AudioStream), typeof(StreamAdditiveScene));
+
+        // Culling: props near the start, a city and a cloth, seen from a near and a far view in turn.
+        var cams = Obj("Cams", null, Vector3.zero, typeof(camSwap)).GetComponent<camSwap>();
+        cams.cams = new[] { Obj("CamNear", null, new Vector3(0, 5, 0)).transform, Obj("CamFar", null, new Vector3(0, 5, 600)).transform };
+        cams.delay = 2;
+        var props = Obj("Props", null, new Vector3(10, 0, 20), typeof(LOD));
+        props.GetComponent<LOD>().assignMinDist = 10;
+        Visual("Crate1", props.transform, Vector3.zero);
+        Visual("Crate2", props.transform, new Vector3(2, 0, 0));
+        Obj("CityLOD", null, Vector3.zero, typeof(LODcity));
+        var city = Obj("City", null, new Vector3(-20, 0, 40));
+        city.tag = "city";
+        Visual("Tower1", city.transform, Vector3.zero);
+        Visual("Tower2", city.transform, new Vector3(0, 0, 10));
+        Obj("Cloth", null, new Vector3(-5, 2, 10), typeof(MeshRenderer), typeof(InteractiveCloth), typeof(LODcloth));
+
+        // Animation sequences: the robot's loops from the start; the door's opens once when clicked.
+        var robot = Obj("Robot", null, new Vector3(5, 0, 10), typeof(Animation));
+        var seq = Obj("Seq", robot.transform, Vector3.zero, typeof(AnimSequence)).GetComponent<AnimSequence>();
+        Segment("Turn", seq.transform, "wave", new Vector3(0, 90, 0), Vector3.zero);
+        Segment("Step", seq.transform, "walk", Vector3.zero, new Vector3(0, 0, 2));
+        Obj("Begin", null, Vector3.zero, typeof(ActionSeqBegin)).GetComponent<ActionSeqBegin>().animSeq = seq;
+        var door = Box("Door", null, new Vector3(0, 2, 30), new Vector3(4, 4, 1), false);
+        door.AddComponent<Animation>();
+        var open = Obj("DoorSeq", door.transform, Vector3.zero, typeof(AnimSequence)).GetComponent<AnimSequence>();
+        open.loopSeq = false;
+        Segment("Open", open.transform, "open", new Vector3(0, 90, 0), Vector3.zero);
+        door.AddComponent<ClickAction>().animSeq = open;
+
+        // The small scripts.
+        car.gameObject.AddComponent<PathRecord>();
+        foreach (var x in new[] { -40f, 40f })
+        {
+            var moon = Obj("Moon" + (x < 0 ? 1 : 2), null, new Vector3(x, 20, 0), typeof(Rigidbody), typeof(Planet)).GetComponent<Planet>();
+            moon.rigidbody.useGravity = false;
+            moon.mass = 5e19;
+            moon.initVel = new Vector3(0, 0, x * 0.05f);
+        }
+        Obj("Conveyor", null, new Vector3(-10, 0, 0), typeof(movePos)).GetComponent<movePos>().v = new Vector3(0, 0, 0.1f);
+        var crate = Box("Crate", null, new Vector3(-15, 0.5f, 0), new Vector3(1, 1, 1), false);
+        crate.AddComponent<Rigidbody>();
+        crate.AddComponent<AddForce>().Force = new Vector3(0, 300, 0);
+        Obj("Marker", null, new Vector3(-15, 0, 2), typeof(followYpos)).GetComponent<followYpos>().followObj = crate.transform;
+        Obj("BattleCenter", null, Vector3.zero, typeof(BattleCenter));
+        var walker = Obj("Walker", null, new Vector3(20, 0, 10), typeof(walk)).GetComponent<walk>();
+        walker.lookAt = robot.transform;
+        Obj("Turret", null, new Vector3(-5, 1, 0), typeof(MouseLook));
+        Obj("Smoke", null, new Vector3(0, 1, 40), typeof(SelfDestruct));
+        Obj("Rock", null, new Vector3(15, 0.5f, 0), typeof(Rigidbody), typeof(SleepRB));
+        var barrel = Box("Barrel", null, new Vector3(0, 1, 15), new Vector3(1, 1, 1), false);
+        barrel.AddComponent<Rigidbody>();
+        var hit = barrel.AddComponent<SleepRBuntilHit>();
+        hit.fx = Host.Prefab("fx_barrelHit");
+        hit.removeAfterSecs = 1;
+        Box("WaterSurface", null, new Vector3(30, -0.5f, 0), new Vector3(10, 1, 10), true).layer = 19;
+        var buoy = Obj("Buoy", null, new Vector3(30, 3, 0), typeof(Rigidbody), typeof(Float));
+        buoy.rigidbody.useGravity = false;
+        buoy.rigidbody.drag = 1;
+        var tire = Obj("Tire", null, new Vector3(-30, 0.5f, 0), typeof(BlastTire)).GetComponent<BlastTire>();
+        tire.fireFX = Host.Prefab("fireFX");
+        Obj("Credits", null, Vector3.zero, typeof(OutlineText));
+        var decal = Visual("Decal", Visual("Wall", null, new Vector3(-10, 1, 30)).transform, Vector3.zero);
+        decal.AddComponent<FadeOutDecals>().markDuration = 1;
+        Obj("Trail", null, Vector3.zero, typeof(MeshFilter), typeof(MeshRenderer), typeof(Meshtrail));
+    }
+
+    /// <summary>One segment of an animation sequence: the clip, half a second, a turn and a move per second.</summary>
+    static void Segment(string name, Transform sequence, string clip, Vector3 rotate, Vector3 translate)
+    {
+        var seg = Obj(name, sequence, Vector3.zero, typeof(AnimSeg)).GetComponent<AnimSeg>();
+        seg._name = clip;
+        seg.dur = 0.5f;
+        seg.rotate = rotate;
+        seg.translate = translate;
     }
 }

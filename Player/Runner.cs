@@ -110,14 +110,15 @@ public class Runner
 
     static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-    /// <summary>Position, rotation and speed of the GameObject with that name (or tag).</summary>
+    /// <summary>Position, rotation and speed of the GameObject with that name (or tag), and "hidden" when its renderer is off.</summary>
     public void Where(string name)
     {
         var go = GameObject.Find(name) ?? GameObject.FindGameObjectWithTag(name);
         if (go == null) { output.WriteLine(name + ": not found"); return; }
         var t = go.transform;
         var rb = go.GetComponent<Rigidbody>();
-        output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0}: position {1} rotation {2} speed {3:0.0}",
-            go.name, t.position, t.eulerAngles, rb != null ? rb.velocity.magnitude : 0f));
+        var r = go.GetComponent<Renderer>();
+        output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0}: position {1} rotation {2} speed {3:0.0}{4}",
+            go.name, t.position, t.eulerAngles, rb != null ? rb.velocity.magnitude : 0f, r != null && !r.enabled ? " hidden" : ""));
     }
 }

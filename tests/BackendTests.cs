@@ -1,68 +1,17 @@
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Login, lobby chat and the speed report against the backend stand-in (stubs/GameServer), which
-/// each test starts on a free loopback port with the accounts "cheater" banned and "ace" given 40000 XP.</summary>
+/// <summary>Login, lobby chat and the speed report against the backend stand-in, which each test starts
+/// on a free loopback port with the accounts "cheater" banned and "ace" given 40000 XP.</summary>
 public class BackendTests : IDisposable
 {
-    readonly Process server;
-    readonly List<string> serverLog = new List<string>();
-    readonly string proxy;
+    readonly Backend backend = new Backend("--ban", "cheater", "--xp", "ace=40000");
 
-    public BackendTests()
-    {
-        proxy = "http://127.0.0.1:" + FreePort();
-        var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-        foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), new Uri(proxy).Port.ToString(), "--ban", "cheater", "--xp", "ace=40000" })
-            info.ArgumentList.Add(a);
-        server = Process.Start(info);
-        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (serverLog) serverLog.Add(e.Data); };
-        server.BeginOutputReadLine();
-        Assert.True(SpinWait.SpinUntil(() => ServerLine("listening on") != null, 20000), "the backend did not start");
-        Environment.SetEnvironmentVariable("http_proxy", proxy);
-    }
+    public void Dispose() { backend.Dispose(); }
 
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("http_proxy", null);
-        server.Kill();
-        server.WaitForExit();
-    }
-
-    static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    string ServerLine(string text) { lock (serverLog) return serverLog.FirstOrDefault(l => l.Contains(text)); }
-    /// <summary>The line of the backend's log holding text, once it has come (the log runs a little behind the replies).</summary>
-    string WaitForServer(string text)
-    {
-        Assert.True(SpinWait.SpinUntil(() => ServerLine(text) != null, 5000), "backend never said: " + text);
-        return ServerLine(text);
-    }
-
-    /// <summary>A request of another client, straight to the backend.</summary>
-    void Post(string script, params string[] fields)
-    {
-        var form = new FormUrlEncodedContent(Enumerable.Range(0, fields.Length / 2).Select(i => new KeyValuePair<string, string>(fields[2 * i], fields[2 * i + 1])));
-        using var client = new HttpClient(new HttpClientHandler { Proxy = new WebProxy(proxy) });
-        client.PostAsync("http://games.example/" + script, form).Result.EnsureSuccessStatusCode();
-    }
-    void CreateAccount(string login) { Post("playerLogin2.php", "hash", phpLogin.hash, "formLogin", login, "formPassword", "right1", "guiMode", "newAccount"); }
+    void CreateAccount(string login) { backend.Post("playerLogin2.php", "hash", phpLogin.hash, "formLogin", login, "formPassword", "right1", "guiMode", "newAccount"); }
 
     static string Screen(Runner runner, StringWriter log)
     {
@@ -88,7 +37,7 @@ public class BackendTests : IDisposable
             runner.Execute(step);
         Assert.True(phpLogin.logged);
         Assert.Equal(0, phpLogin.honorPoints);
-        WaitForServer("playerLogin2.php: createdAccount");
+        backend.WaitFor("playerLogin2.php: createdAccount");
 
         // The next start: the saved login is filled in, the XP comes with the sign-in.
         runner = BioDomeTests.Load("Splash", log, data);
@@ -100,7 +49,7 @@ public class BackendTests : IDisposable
         Assert.Equal(2, phpLogin.curLevel);
         Assert.Equal(115, phpLogin.totalMotorBucks);
         Assert.Contains("ace - Level 2, XP 40000/90000, Rank 1", Screen(runner, log));
-        WaitForServer("playerSetCountryCode.php: success");
+        backend.WaitFor("playerSetCountryCode.php: success");
         Assert.Equal(0, Host.ErrorCount);
     }
 
@@ -141,7 +90,7 @@ public class BackendTests : IDisposable
     [Fact]
     public void WithNoBackendTheLoginCannotConnect()
     {
-        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + FreePort());
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Backend.FreePort());
         var runner = BioDomeTests.Load("Splash", new StringWriter());
         foreach (var step in new[] { "frames 5", "fill Login: ann", "fill Pass: right1", "frames 1", "press Sign In", "frames 3" })
             runner.Execute(step);
@@ -168,7 +117,7 @@ public class BackendTests : IDisposable
         foreach (var step in new[] { "frames 5", "press Play as Guest", "frames 3" })
             runner.Execute(step);
         Assert.Contains("[0] [Guest] you - car", Screen(runner, log));
-        Post("callback2.php", "callback", "sendLobbyChat", "myMessagesTxt", "~[3] [bob] hi all");
+        backend.Post("callback2.php", "callback", "sendLobbyChat", "myMessagesTxt", "~[3] [bob] hi all");
         runner.Execute("frames 500");
         Assert.Contains("[0] [Guest] you - car\n\n[3] [bob] hi all", Screen(runner, log));
         Assert.Equal(0, Host.ErrorCount);
@@ -188,7 +137,7 @@ public class BackendTests : IDisposable
         Assert.False(hackOff.reported);
         runner.Execute("frames 60");
         Assert.True(hackOff.reported);
-        string report = WaitForServer("report 1: type=Speeding login= nickname=Guest level=0 reportSpeed=");
+        string report = backend.WaitFor("report 1: type=Speeding login= nickname=Guest level=0 reportSpeed=");
         Assert.EndsWith(" reportLogin= reportLevel=0 reportXP=0 game=MartianWars room=Room7 reportUpgrades=0.0.0.0.0.0.0. reportNickname=Guest", report);
         Assert.Equal(0, Host.ErrorCount);
     }

@@ -26,7 +26,7 @@ public class AnimSequence : MonoBehaviour {
 		
 		// curAnimNum is 1-based, so reaching childCount+1 means all children have played.
 		if(curAnimNum>transform.childCount){
-			if(loopSeq){
+			if(loopSeq && transform.childCount > 0){
 				curAnimNum = 0;
 				playNext();
 			}else{

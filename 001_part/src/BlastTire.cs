@@ -9,7 +9,7 @@ public class BlastTire : MonoBehaviour
 	
 	
 	public virtual IEnumerator Start() {	
-		fireFXobj = (GameObject) Instantiate (fireFX, transform.position, Quaternion.EulerAngles(-90,0,0));
+		fireFXobj = (GameObject) Instantiate (fireFX, transform.position, Quaternion.Euler(-90,0,0));
 		yield return new WaitForSeconds(6);
 		Destroy(fireFXobj);
 		Destroy(gameObject);

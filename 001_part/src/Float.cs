@@ -21,8 +21,8 @@ public class Float : MonoBehaviour {
 		if (Physics.Raycast(tf.position + new Vector3(0, 10, 0), -Vector3.up, out hit, 20, (int)COL_MASK)) {
 			float terrainY = hit.point.y;
 			
-			// Force grows with height above the ground, ten times the gap.
-			float distance = (tf.position.y - terrainY) * 10;
+			// Force grows with the gap to the surface, ten times it, pushing back toward it.
+			float distance = (terrainY - tf.position.y) * 10;
 			
 			rb.AddForce(new Vector3(0, distance, 0));
 			

@@ -142,6 +142,7 @@ public class StreamBundle : MonoBehaviour
 				isActive = false;
 			}
 		}
+		if(download == null) return;
 		
 		if(download.isDone) isReady = true;
 		else GUI.Label(new Rect(Screen.width/2-64, Screen.height-100, 256,40),"Loading "+loadingDescription+": "+progress+"%");

@@ -1,6 +1,7 @@
 // Stand-in for the game's web backend (the *.php scripts the game calls with WWW): playerLogin2.php,
 // getRank.php, playerSetCountryCode.php, callback2.php (lobby chat) and reportPlayer.php, answered from
-// the accounts, chat lines and reports it keeps in memory while it runs. The game reaches it as an HTTP
+// the accounts, chat lines and reports it keeps in memory while it runs, and the files of the Bundles
+// folders (streamed maps, scenes and music), served as blank placeholders. The game reaches it as an HTTP
 // proxy (http_proxy), so a request is answered by the script name at the end of its URL.
 //
 //     GameServer PORT [--ban LOGIN]... [--xp LOGIN=N]...
@@ -72,11 +73,13 @@ public static class Program
 
             string path = requestLine.Length > 1 ? requestLine[1].Split('?')[0] : "";
             string script = path.Substring(path.LastIndexOf('/') + 1);
+            // A file of a Bundles folder (a streamed map, scene or music) is a blank placeholder.
+            bool bundle = path.Contains("/Bundles/");
             string reply;
             lock (accounts)
             {
-                reply = Handle(script, ParseForm(new string(body)));
-                Console.WriteLine(script + ": " + (reply ?? "404 unknown script"));
+                reply = bundle ? "" : Handle(script, ParseForm(new string(body)));
+                Console.WriteLine(script + ": " + (bundle ? "blank bundle" : reply ?? "404 unknown script"));
             }
             byte[] bytes = Encoding.UTF8.GetBytes(reply ?? "unknown script");
             string head = "HTTP/1.1 " + (reply == null ? "404 Not Found" : "200 OK") + "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: "

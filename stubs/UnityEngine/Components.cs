@@ -27,7 +27,8 @@ namespace UnityEngine
     {
         public Shader shader;
         public Color color = Color.white;
-        public Material(Material source) { if (source != null) { shader = source.shader; name = source.name; color = source.color; } }
+        // Made from nothing, a material still has a (blank) shader, as in Unity.
+        public Material(Material source) { if (source != null) { shader = source.shader; name = source.name; color = source.color; } else shader = new Shader(); }
         // Shader parameters only change how a frame looks; nothing is drawn here.
         public void SetVector(string name, Vector4 v) { }
         internal override Object ShallowCopy() { return new Material(this); }
@@ -212,6 +213,27 @@ namespace UnityEngine
     {
         public Texture texture;
         public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+    }
+
+    /// <summary>A terrain: its heights are kept (the size of the heightmap as the level sets it).</summary>
+    public class Terrain : Behaviour
+    {
+        public TerrainData terrainData = new TerrainData();
+        public static Terrain activeTerrain { get { return (Terrain)Host.FindAll(typeof(Terrain)).FirstOrDefault(); } }
+    }
+    public class TerrainData : Object
+    {
+        public float[,] heights = new float[0, 0];
+        public float[,] GetHeights(int x, int y, int width, int height)
+        {
+            var h = new float[height, width];
+            for (int i = 0; i < height; i++) for (int j = 0; j < width; j++) h[i, j] = heights[y + i, x + j];
+            return h;
+        }
+        public void SetHeights(int x, int y, float[,] h)
+        {
+            for (int i = 0; i < h.GetLength(0); i++) for (int j = 0; j < h.GetLength(1); j++) heights[y + i, x + j] = h[i, j];
+        }
     }
 
     public class InteractiveCloth : Behaviour

@@ -75,6 +75,7 @@ namespace UnityEngine
             Input.BeginFrame();
             Time.Advance();
             RunStarts();
+            if (Input.GetMouseButtonDown(0)) MouseDown();
             foreach (var b in Behaviours()) Message(b, "FixedUpdate", null);
             Physics.Step();
             RunStarts();
@@ -88,6 +89,15 @@ namespace UnityEngine
             if (pendingLevel != null) { var l = pendingLevel; pendingLevel = null; LoadLevelNow(l); }
         }
         public static void Frames(int n) { for (int i = 0; i < n && !QuitRequested; i++) Frame(); }
+
+        // A click: OnMouseDown to the scripts of the collider under the mouse, seen from the main camera.
+        static void MouseDown()
+        {
+            RaycastHit hit;
+            var cam = Camera.main;
+            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit, float.MaxValue, Physics.DefaultRaycastLayers))
+                foreach (var m in hit.collider.GetComponents<MonoBehaviour>()) if (m.enabled) Message(m, "OnMouseDown", null);
+        }
 
         /// <summary>Sends OnApplicationQuit to every script, as Unity does when the player quits.</summary>
         public static void Quit() { foreach (var b in Behaviours()) Message(b, "OnApplicationQuit", null); }

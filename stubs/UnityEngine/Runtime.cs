@@ -117,7 +117,8 @@ namespace UnityEngine
 
         public static void LoadLevel(int index) { LoadLevel(Host.LevelName(index) ?? ("#" + index)); }
         public static void LoadLevel(string name) { Host.RequestLevel(name); }
-        public static void LoadLevelAdditive(string name) { Debug.Log("LoadLevelAdditive " + name + ": no such level here"); }
+        /// <summary>A scene streamed in a bundle: blank placeholder art, an empty object named after it, added to the level.</summary>
+        public static void LoadLevelAdditive(string name) { new GameObject(name); }
         public static bool CanStreamedLevelBeLoaded(string name) { return Host.LevelNames.Contains(name); }
         // Every level is built in the program, so all of it is there at once.
         public static float GetStreamProgressForLevel(string name) { return CanStreamedLevelBeLoaded(name) ? 1f : 0f; }
@@ -272,7 +273,7 @@ namespace UnityEngine
         public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { WaitDone(); return err; } }
         public string text { get { WaitDone(); return Encoding.UTF8.GetString(body ?? new byte[0]); } }
-        public AssetBundle assetBundle { get { WaitDone(); return new AssetBundle(Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath)); } }
+        public AssetBundle assetBundle { get { WaitDone(); return err != null ? null : new AssetBundle(Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath)); } }
         public void Dispose() { }
     }
 
@@ -281,7 +282,8 @@ namespace UnityEngine
     {
         public AssetBundle(string name) { this.name = name; }
         public Object mainAsset { get { return Host.Prefab(name); } }
-        public Object Load(string name) { return Host.Prefab(name); }
+        // By name alone: its one caller loads the music clip of a level.
+        public Object Load(string name) { return new AudioClip { name = name }; }
         public AssetBundleRequest LoadAsync(string name, Type type)
         {
             return new AssetBundleRequest { asset = type == typeof(AudioClip) ? (Object)new AudioClip { name = name } : Host.Prefab(name) };

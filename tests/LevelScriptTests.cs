@@ -1,0 +1,132 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The rest of the level scripts: streamed bundles (from the backend stand-in, which each test
+/// starts), culling, animation sequences, and the car on water with the small scripts of TEST.</summary>
+public class LevelScriptTests : IDisposable
+{
+    readonly Backend backend = new Backend();
+
+    public void Dispose() { backend.Dispose(); }
+
+    static string Screen(Runner runner, StringWriter log)
+    {
+        log.GetStringBuilder().Clear();
+        runner.Screen();
+        return log.ToString();
+    }
+
+    static void Run(Runner runner, params string[] steps) { foreach (var step in steps) runner.Execute(step); }
+
+    [Fact]
+    public void TheMapItsMusicAndAnAdditiveSceneComeStreamedFromTheBackend()
+    {
+        var log = new StringWriter();
+        var runner = BioDomeTests.Load("Splash", log);
+        Run(runner, "frames 5", "press Play as Guest", "frames 3", "press Create BioDome", "frames 2");
+        Assert.Contains("Loading Scene: 0%", Screen(runner, log));
+        runner.Execute("frames 3");
+        Assert.Null(GameObject.Find("BioDome"));
+        Assert.NotNull(GameObject.Find("BioDome(Clone)"));
+        var music = GameObject.Find("Stream").GetComponent<AudioSource>();
+        Assert.Equal("music_BioDome", music.clip.name);
+        Assert.True(music.isPlaying);
+        // A stream with neither the map nor the music to load draws nothing.
+        new GameObject("Idle").AddComponent<StreamBundle>();
+        runner.Execute("frames 2");
+        Assert.Equal(0, Host.ErrorCount);
+
+        runner = BioDomeTests.Load("TEST", log);
+        runner.Execute("frames 3");
+        var stream = UnityEngine.Object.FindObjectOfType<AudioStream>();
+        Assert.Equal("music_TEST", stream.src_audio.clip.name);
+        Assert.True(stream.src_audio.isPlaying);
+        Assert.NotNull(GameObject.Find("aCity"));
+        Assert.Contains("100%", Screen(runner, log));
+        backend.WaitFor("aTEST: blank bundle");
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void PropsCityAndClothHideWhenTheCameraCutsFarAndShowWhenItComesBack()
+    {
+        var runner = BioDomeTests.Load("TEST", new StringWriter());
+        var crates = GameObject.Find("Props").GetComponentsInChildren<Renderer>();
+        var tower = GameObject.Find("City/Tower1");
+        var cloth = UnityEngine.Object.FindObjectOfType<InteractiveCloth>();
+        runner.Execute("frames 90");
+        Assert.All(crates, r => Assert.True(r.enabled));
+        Assert.True(tower.activeSelf);
+        Assert.True(cloth.enabled);
+        runner.Execute("frames 30");
+        Assert.All(crates, r => Assert.False(r.enabled));
+        Assert.False(tower.activeSelf);
+        Assert.False(cloth.enabled);
+        runner.Execute("frames 100");
+        Assert.All(crates, r => Assert.True(r.enabled));
+        Assert.True(tower.activeSelf);
+        Assert.True(cloth.enabled);
+    }
+
+    [Fact]
+    public void SequencesPlayTheirSegmentsInOrderFromTheStartAndOnAClick()
+    {
+        var runner = BioDomeTests.Load("TEST", new StringWriter());
+        runner.Execute("frames 2");
+        var robot = GameObject.Find("Robot");
+        Assert.True(robot.animation.IsPlaying("wave"));
+        runner.Execute("frames 25");
+        Assert.True(robot.animation.IsPlaying("walk"));
+        Assert.InRange(robot.transform.eulerAngles.y, 44f, 50f);
+        runner.Execute("frames 25");
+        Assert.True(robot.animation.IsPlaying("wave"));
+
+        var door = GameObject.Find("Door");
+        Run(runner, "mouse 512 318", "hold Mouse0", "frames 1", "release Mouse0", "frames 30");
+        Assert.InRange(door.transform.eulerAngles.y, 44f, 50f);
+        Assert.False(door.animation.isPlaying);
+
+        // A looping sequence with no segments stops rather than starting over for ever.
+        var empty = new GameObject("Empty");
+        empty.AddComponent<Animation>();
+        var sequence = new GameObject("EmptySeq");
+        sequence.transform.parent = empty.transform;
+        sequence.AddComponent<AnimSequence>().playSeq();
+        Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void ACarOnWaterLeavesAWakeAndTheWorldRecentersAroundItAmongTheSmallScripts()
+    {
+        var runner = BioDomeTests.Load("TEST", new StringWriter());
+        var props = GameObject.Find("Props").transform;
+        var buoy = GameObject.Find("Buoy").transform;
+        runner.Execute("axis Vertical 1");
+        runner.Execute("frames 50");
+        var car = UnityEngine.Object.FindObjectOfType<Game>().player;
+        var wakes = UnityEngine.Object.FindObjectsOfType<WakeSeg>();
+        Assert.NotEmpty(wakes);
+        Assert.All(wakes, w => Assert.Equal(0.2f, w.transform.position.y, 3));
+        Assert.All(wakes, w => Assert.True(w.transform.position.z < car.transform.position.z));
+        // Float tires leave wide wakes (alpha 0.6) that fade.
+        Assert.All(wakes, w => Assert.InRange(w.renderer.material.color.a, 0.01f, 0.6f));
+        // The barrel in the car's way was hit; the fire of the tire stands upright.
+        Assert.NotNull(GameObject.Find("fx_barrelHit(Clone)"));
+        Assert.Equal(270f, GameObject.Find("fireFX(Clone)").transform.eulerAngles.x, 1);
+
+        runner.Execute("frames 60");
+        Assert.Null(GameObject.Find("Barrel"));
+        Assert.Null(GameObject.Find("Smoke"));
+        // Past 60 units the world moved back under the car.
+        Assert.True(props.position.z < 20f, "props at " + props.position);
+        var flat = car.transform.position;
+        flat.y = 0;
+        Assert.True(flat.magnitude < 60f, "car at " + car.transform.position);
+        // The buoy is drawn down to the water surface.
+        Assert.InRange(buoy.position.y, -1f, 1.5f);
+        Assert.Equal(0, Host.ErrorCount);
+    }
+}

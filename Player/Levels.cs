@@ -135,7 +135,7 @@ public static class Levels
         return carCam;
     }
 
-    /// <summary>The race car prefab: body, wheels and their collider template, gun, nametag, health bar, sounds, skidmarks.</summary>
+    /// <summary>The race car prefab: body, wheels and their collider template, gun, nametag, driver's avatar, health bar, sounds, skidmarks.</summary>
     static Car CarPrefab(Transform spawnPos)
     {
         var skid = Host.Prefab("Skidmarks");
@@ -159,6 +159,7 @@ public static class Levels
         Visual("GunVis", gun.transform, Vector3.zero);
         gun.AddComponent<mgGun>().weapons = new[] { gun.AddComponent<WeaponLauncher>() };
         Obj("Nametag", t, new Vector3(0, 2.5f, 0), typeof(MeshRenderer), typeof(TextMesh), typeof(Nametag));
+        Obj("MTAvatar", t, new Vector3(0, 0.8f, 0), typeof(MTAvatar)).GetComponent<MTAvatar>().isEditor = false;
         var bar = Obj("HealthBar", t, new Vector3(0, 3, 0), typeof(MeshRenderer), typeof(Healthbar));
         Visual("HealthGreen", bar.transform, Vector3.zero);
         car.TailLightL = Obj("TailLightL", t, new Vector3(-0.7f, 0.8f, -2), typeof(Light)).GetComponent<Light>();
@@ -291,7 +292,7 @@ public static class Levels
         stream.loadMap = stream.loadMusic = true;
     }
 
-    /// <summary>The garage: five upgrade rows, colours, car selection, money, Buy and Start.</summary>
+    /// <summary>The garage: five upgrade rows, colours, car selection, money, Buy and Start, and the avatar with its buttons.</summary>
     static void Garage()
     {
         MainCamera();
@@ -317,6 +318,7 @@ public static class Levels
         garage.carPriceText = TextUI("CarPrice", t, "");
         garage.buyButton = ButtonUI("Buy", t, "Cumpara");
         garage.startButton = ButtonUI("Start", t, "Start");
+        Obj("Avatar", null, Vector3.zero, typeof(MTAvatar)).GetComponent<MTAvatar>().bgPanel = new Texture2D(200, 500);
     }
 
     /// <summary>BioDome: a straight track (z 0 to 300) to the FinishBox. Offline from the career (the car

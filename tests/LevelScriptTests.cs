@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The rest of the level scripts: streamed bundles (from the backend stand-in, which each test
-/// starts), culling, animation sequences, and the car on water with the small scripts of TEST.</summary>
+/// starts), culling, animation sequences, avatars, and the car on water with the small scripts of TEST.</summary>
 public class LevelScriptTests : IDisposable
 {
     readonly Backend backend = new Backend();
@@ -85,7 +85,9 @@ public class LevelScriptTests : IDisposable
         Assert.True(robot.animation.IsPlaying("wave"));
 
         var door = GameObject.Find("Door");
-        Run(runner, "mouse 512 318", "hold Mouse0", "frames 1", "release Mouse0", "frames 30");
+        var onScreen = Camera.main.WorldToScreenPoint(door.transform.position);
+        runner.Execute(FormattableString.Invariant($"mouse {onScreen.x} {onScreen.y}"));
+        Run(runner, "hold Mouse0", "frames 1", "release Mouse0", "frames 30");
         Assert.InRange(door.transform.eulerAngles.y, 44f, 50f);
         Assert.False(door.animation.isPlaying);
 
@@ -96,6 +98,27 @@ public class LevelScriptTests : IDisposable
         sequence.transform.parent = empty.transform;
         sequence.AddComponent<AnimSequence>().playSeq();
         Assert.Equal(0, Host.ErrorCount);
+    }
+
+    [Fact]
+    public void TheGarageAvatarStepsToTheNextCharacterAndTheRaceCarsDriverIsBuiltFromIt()
+    {
+        var data = Directory.CreateTempSubdirectory("carcombat").FullName;
+        var runner = BioDomeTests.Load("Garage", new StringWriter(), data);
+        runner.Execute("frames 60");
+        Assert.NotNull(GameObject.Find("female"));
+        Run(runner, "press >", "frames 2");
+        Assert.Null(GameObject.Find("female"));
+        string config = PlayerPrefs.GetString(MTAvatar.prefName);
+        Assert.StartsWith("male|eyes|male_eyes_", config);
+        string top = config.Split('|').SkipWhile(v => v != "top").ElementAt(1);
+        Assert.Equal(top, GameObject.Find("male/top").renderer.material.name);
+
+        runner = BioDomeTests.Load("Splash", new StringWriter(), data);
+        Run(runner, "frames 5", "press Play as Guest", "frames 3", "press Create BioDome", "frames 3");
+        var driver = UnityEngine.Object.FindObjectOfType<Game>().player.transform.Find("male");
+        Assert.Equal(top, driver.Find("top").renderer.material.name);
+        Assert.True(driver.animation.IsPlaying("drive"));
     }
 
     [Fact]

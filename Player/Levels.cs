@@ -599,7 +599,7 @@ public static class Levels
     /// <summary>TEST (a play level by its name, after the others): the player's car with float tires on
     /// flooded ground, with the level scripts around it: streamed music and scene, culling seen from two
     /// camera views (camSwap), animation sequences (one started with the level, one by a click), the
-    /// floating origin on the car, and the small scripts.</summary>
+    /// floating origin on the car, the small scripts, and a level gate.</summary>
     static void Test()
     {
         Box("ground", null, new Vector3(0, -0.5f, 0), new Vector3(1000, 1, 1000), false);
@@ -607,7 +607,14 @@ public static class Levels
         var dbcarpos = Obj("dbcarpos", null, Vector3.zero);
         Label("infoTxt", null, new Vector3(0, 3, 5));
         Label("clockTxt", null, new Vector3(0, 4, 5));
-        MainCamera();
+        MainCamera().gameObject.AddComponent<CameraKick>().playerObj = dbcarpos;
+        // A level gate: from progress level 1 on, it unlocks level 2 and loads BioDome.
+        var gate = Obj("Gate", null, new Vector3(0, 0, 40), typeof(TransitionPickup)).GetComponent<TransitionPickup>();
+        gate.startImmediate = true;
+        gate.prgLevelReq = 1;
+        gate.prgLevelReqMsg = "Progress level 1 needed";
+        gate.applyUnlockLevel = 2;
+        gate.loadLevelName = "BioDome";
 
         var game = Obj("Game", null, Vector3.zero, typeof(Game)).GetComponent<Game>();
         var car = CarPrefab(dbcarpos.transform);

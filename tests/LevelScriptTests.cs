@@ -152,4 +152,22 @@ public class LevelScriptTests : IDisposable
         Assert.InRange(buoy.position.y, -1f, 1.5f);
         Assert.Equal(0, Host.ErrorCount);
     }
+
+    [Fact]
+    public void TheGateRefusesBelowItsProgressLevelAndLoadsItsLevelFromIt()
+    {
+        var log = new StringWriter();
+        var runner = BioDomeTests.Load("TEST", log);
+        Run(runner, "frames 3");
+        Assert.Contains("Progress level 1 needed", Screen(runner, log));
+        Run(runner, "frames 150");
+        Assert.Equal("TEST", Application.loadedLevelName);
+
+        PlayerPrefs.SetInt("prgLevel", 1);
+        Run(runner, "load TEST", "frames 3");
+        Assert.Contains("LOADING: ", Screen(runner, log));
+        Run(runner, "frames 110");
+        Assert.Equal("BioDome", Application.loadedLevelName);
+        Assert.Equal(2, PlayerPrefs.GetInt("unlockLevel"));
+    }
 }

@@ -48,9 +48,6 @@ public class TransitionPickup : MonoBehaviour {
 			
 			if(pickupSound)
 				AudioSource.PlayClipAtPoint(pickupSound, myTransform.position,0.75f);
-			if(removeOnUse)
-				Destroy(gameObject);
-			
 			//display loading letters and such while waiting for the scene to get ready for us
 			isLoadingLevel = true;
 		}
@@ -91,6 +88,8 @@ public class TransitionPickup : MonoBehaviour {
 		if(percLoaded ==100 && Application.CanStreamedLevelBeLoaded(loadLevelName)) {
 			Application.LoadLevel(loadLevelName);
 			print ("LOADING LEVEL:" + loadLevelName);
+			if(removeOnUse)
+				Destroy(gameObject);
 		}
 	}
 }

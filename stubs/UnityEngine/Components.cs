@@ -132,6 +132,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
+        public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
         internal override void OnEngineAwake() { if (playOnAwake && clip != null && enabled) Play(); }
     }
     public class AudioListener : Behaviour

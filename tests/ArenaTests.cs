@@ -1,25 +1,11 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static BioDomeTests;
 
 /// <summary>The arena Outpost in a room of the lobby: timed battle rounds and capture the flag.</summary>
 public class ArenaTests
 {
-    static Game Enter(out Runner runner, StringWriter log)
-    {
-        runner = BioDomeTests.Load("Splash", log);
-        foreach (var step in new[] { "frames 5", "press Play as Guest", "frames 3", "press Create Outpost", "frames 5" })
-            runner.Execute(step);
-        return Object.FindObjectOfType<Game>();
-    }
-
-    static string Screen(Runner runner, StringWriter log)
-    {
-        log.GetStringBuilder().Clear();
-        runner.Screen();
-        return log.ToString();
-    }
-
     static Flag Flag(string team) { return GameObject.Find("flag-" + team).GetComponent<Flag>(); }
 
     [Fact]
@@ -31,7 +17,7 @@ public class ArenaTests
         {
             var log = new StringWriter();
             Runner runner;
-            var g = Enter(out runner, log);
+            var g = Enter("Outpost", out runner, log);
             Assert.Equal("Outpost", PhotonNetwork.room.customProperties["levelName"]);
             Assert.Equal("red", PhotonNetwork.player.customProperties["teamName"]);
             Assert.Equal("red", g.player.teamName);
@@ -64,7 +50,7 @@ public class ArenaTests
     {
         var log = new StringWriter();
         Runner runner;
-        var g = Enter(out runner, log);
+        var g = Enter("Outpost", out runner, log);
         Flag red = Flag("red"), blue = Flag("blue");
         Assert.Contains("(flag-blue)", Screen(runner, log));
         // The reset key works once 10 s of the game have gone.
@@ -109,7 +95,7 @@ public class ArenaTests
     public void TheRoundGoesToTheTeamWithMoreFlagsThenMoreKillsElseItIsATie()
     {
         Runner runner;
-        var g = Enter(out runner, new StringWriter());
+        var g = Enter("Outpost", out runner, new StringWriter());
         string Result(int redFlags, int blueFlags, int redKills, int blueKills)
         {
             g.teamRedFlags = redFlags; g.teamBlueFlags = blueFlags;

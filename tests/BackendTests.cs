@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static BioDomeTests;
 
 /// <summary>Login, lobby chat and the speed report against the backend stand-in, which each test starts
 /// on a free loopback port with the accounts "cheater" banned and "ace" given 40000 XP.</summary>
@@ -12,13 +13,6 @@ public class BackendTests : IDisposable
     public void Dispose() { backend.Dispose(); }
 
     void CreateAccount(string login) { backend.Post("playerLogin2.php", "hash", phpLogin.hash, "formLogin", login, "formPassword", "right1", "guiMode", "newAccount"); }
-
-    static string Screen(Runner runner, StringWriter log)
-    {
-        log.GetStringBuilder().Clear();
-        runner.Screen();
-        return log.ToString();
-    }
 
     static void Say(Runner runner, string line)
     {

@@ -21,6 +21,23 @@ public class BioDomeTests
         return runner;
     }
 
+    /// <summary>Splash as a guest, then the lobby's "Create LEVEL": the level in its room.</summary>
+    internal static Game Enter(string level, out Runner runner, StringWriter log)
+    {
+        runner = Load("Splash", log);
+        foreach (var step in new[] { "frames 5", "press Play as Guest", "frames 3", "press Create " + level, "frames 5" })
+            runner.Execute(step);
+        return Object.FindObjectOfType<Game>();
+    }
+
+    /// <summary>What the last frame shows, as the Player's screen command prints it.</summary>
+    internal static string Screen(Runner runner, StringWriter log)
+    {
+        log.GetStringBuilder().Clear();
+        runner.Screen();
+        return log.ToString();
+    }
+
     [Fact]
     public void BioDomeStartsTheOfflineRaceWithThePlayerAtDbcarpos()
     {

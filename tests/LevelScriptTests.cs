@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static BioDomeTests;
 
 /// <summary>The rest of the level scripts: streamed bundles (from the backend stand-in, which each test
 /// starts), culling, animation sequences, avatars, and the car on water with the small scripts of TEST.</summary>
@@ -11,13 +12,6 @@ public class LevelScriptTests : IDisposable
     readonly Backend backend = new Backend();
 
     public void Dispose() { backend.Dispose(); }
-
-    static string Screen(Runner runner, StringWriter log)
-    {
-        log.GetStringBuilder().Clear();
-        runner.Screen();
-        return log.ToString();
-    }
 
     static void Run(Runner runner, params string[] steps) { foreach (var step in steps) runner.Execute(step); }
 

@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static BioDomeTests;
 
 /// <summary>Online play on the Photon stand-in: the guest login, the lobby, a race in a room with bots, room chat.</summary>
 public class OnlineTests
@@ -13,13 +14,6 @@ public class OnlineTests
         runner.Execute("press Play as Guest");
         runner.Execute("frames 3");
         return runner;
-    }
-
-    static string Screen(Runner runner, StringWriter log)
-    {
-        log.GetStringBuilder().Clear();
-        runner.Screen();
-        return log.ToString();
     }
 
     [Fact]

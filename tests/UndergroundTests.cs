@@ -1,25 +1,11 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static BioDomeTests;
 
 /// <summary>On foot in Underground, in a room of the lobby: walking, the four weapons, cars, the bugs.</summary>
 public class UndergroundTests
 {
-    static Game Enter(out Runner runner, StringWriter log)
-    {
-        runner = BioDomeTests.Load("Splash", log);
-        foreach (var step in new[] { "frames 5", "press Play as Guest", "frames 3", "press Create Underground", "frames 5" })
-            runner.Execute(step);
-        return Object.FindObjectOfType<Game>();
-    }
-
-    static string Screen(Runner runner, StringWriter log)
-    {
-        log.GetStringBuilder().Clear();
-        runner.Screen();
-        return log.ToString();
-    }
-
     static void Press(Runner runner, string key, int frames = 5)
     {
         runner.Execute("hold " + key);
@@ -35,7 +21,7 @@ public class UndergroundTests
     {
         var log = new StringWriter();
         Runner runner;
-        var g = Enter(out runner, log);
+        var g = Enter("Underground", out runner, log);
         var body = g.player.transform;
         var head = body.Find("Head");
         Assert.Equal("infantry", g.player.type);
@@ -71,7 +57,7 @@ public class UndergroundTests
     {
         var log = new StringWriter();
         Runner runner;
-        var g = Enter(out runner, log);
+        var g = Enter("Underground", out runner, log);
         WeaponScript mg = Weapon(g, "MachineGun"), launcher = Weapon(g, "GrenadeLauncher"), shotgun = Weapon(g, "Shotgun");
         Assert.Contains("30 | 40", Screen(runner, log));
         runner.Execute("hold Mouse0");
@@ -116,7 +102,7 @@ public class UndergroundTests
     {
         var log = new StringWriter();
         Runner runner;
-        var g = Enter(out runner, log);
+        var g = Enter("Underground", out runner, log);
         var car = GameObject.FindGameObjectWithTag("PickUpCar").GetComponent<Car>();
         Assert.Equal(new Vector3(8, 0, 0), GameObject.Find("SpawnCar1").transform.position);
         runner.Execute("axis Horizontal 1");
@@ -154,7 +140,7 @@ public class UndergroundTests
     {
         var log = new StringWriter();
         Runner runner;
-        var g = Enter(out runner, log);
+        var g = Enter("Underground", out runner, log);
         Assert.Null(GameObject.Find("Bug1"));
         runner.Execute("axis Vertical 1");
         runner.Execute("frames 175");
@@ -199,7 +185,7 @@ public class UndergroundTests
     {
         var log = new StringWriter();
         Runner runner;
-        var g = Enter(out runner, log);
+        var g = Enter("Underground", out runner, log);
         WeaponScript mg = Weapon(g, "MachineGun"), shotgun = Weapon(g, "Shotgun"), launcher = Weapon(g, "GrenadeLauncher");
         // One shot every fireRate (0.1 s), several in one frame when it is shorter than a frame. The gun
         // fires from the frame after the button goes down to the one after it comes up.

@@ -185,7 +185,7 @@ public static class Levels
         root.AddComponent<CrashController>();
 
         Visual("BodyMesh", Visual("Body", t, Vector3.zero).transform, Vector3.zero);
-        var gun = Visual("gun", t, new Vector3(0, 2, 0));
+        var gun = Visual("gun", t, new Vector3(0, 1.5f, 0));
         Visual("GunVis", gun.transform, Vector3.zero);
         gun.AddComponent<mgGun>().weapons = new[] { gun.AddComponent<WeaponLauncher>() };
         gun.GetComponent<WeaponLauncher>().projectile = ProjectilePrefab();

@@ -646,6 +646,12 @@ namespace UnityEngine
         }
 
         /// <summary>Slab test; distance along the (normalized) ray direction, 0 when the origin is inside.</summary>
+        internal bool Contains(Vector3 p)
+        {
+            Vector3 a = min, b = max;
+            return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
+        }
+
         internal bool IntersectRay(Ray ray, out float distance)
         {
             Vector3 o = ray.origin, d = ray.direction, lo = min, hi = max;

@@ -400,7 +400,8 @@ namespace UnityEngine
             }
             return hit.collider != null;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { return RaycastSkipping(ray, out hit, distance, layerMask, null); }
+        // As in Unity, a ray does not hit a collider that it starts inside.
+        public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) { return RaycastSkipping(ray, out hit, distance, layerMask, c => c.bounds.Contains(ray.origin)); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(new Ray(origin, direction), out hit, distance, DefaultRaycastLayers); }
         public static Collider[] OverlapSphere(Vector3 position, float radius)

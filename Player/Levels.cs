@@ -311,13 +311,16 @@ public static class Levels
         NetPrefab(car);
         car.gameObject.AddComponent<HackOff>();
         car.gameObject.AddComponent<DrawPlayerName>().guiSKin = new GUISkin();
-        Obj("startpos", null, new Vector3(0, 0, 5));
+        // The grid (rows 2 * lineUpDistSep apart) starts just past the midpoints between the path's points (10 apart), so a
+        // slow starter is not counted back and forth over one; the bots' speed is about the player's.
+        Obj("startpos", null, new Vector3(0, 0, 6));
         var photon = Obj("Photon", null, Vector3.zero, typeof(PhotonView), typeof(GameManagerRace), typeof(CarManager), typeof(ChatVik));
         var manager = photon.GetComponent<GameManagerRace>();
         manager.playerPrefabs = new[] { car.gameObject };
         manager.customSkin = new GUISkin();
         manager.bgResultsRace = new Texture2D(600, 400);
-        manager.lineUpDistSep = 4;
+        manager.lineUpDistSep = 5;
+        manager.botDifficultyCoef = 1.5f;
         Chat(photon);
         var stoplight = Obj("stoplight", null, new Vector3(0, 6, 20), typeof(Stoplight)).GetComponent<Stoplight>();
         stoplight.redLight = Obj("redLight", stoplight.transform, Vector3.zero, typeof(Light)).GetComponent<Light>();

@@ -90,9 +90,10 @@ public class CombatTests
         var bot = Bot(2);
         r.Execute("axis Vertical 1");
         r.Execute("hold LeftShift");
-        for (int i = 0; i < 30 && bot.health >= 100; i++) r.Execute("frames 5");
+        for (int i = 0; i < 40 && bot.health >= 100; i++) r.Execute("frames 5");
         Assert.InRange(bot.health, 90f, 99.99f);
         Assert.Matches(@"infoTxt\(Clone\): \d", Screen());
+        r.Execute("frames 20"); // the bodies touch just after the ram zone
         Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Sparks(Clone)");
         Assert.Equal(0, Host.ErrorCount);
     }

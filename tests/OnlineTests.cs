@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static BioDomeTests;
@@ -43,7 +44,7 @@ public class OnlineTests
     }
 
     [Fact]
-    public void TheRoomRaceRunsWithBotsToTheResultsAndBackToTheLobby()
+    public void TheRoomRaceRunsWithBotsToTheResultsAndBackToTheLobbyAndTheCareersRaceStaysOffline()
     {
         var log = new StringWriter();
         var runner = Lobby(log);
@@ -57,17 +58,26 @@ public class OnlineTests
 
         runner.Execute("axis Vertical 1");
         runner.Execute("hold LeftShift");
-        runner.Execute("frames 2600");
+        runner.Execute("frames 2780");
         Assert.Equal("finish", g.mode);
-        Assert.Equal(1, g.player.rankWon);
-        string results = Screen(runner, log);
-        Assert.Contains("#1. Guest:", results);
+        // The two fastest bots finish first, the player third, then Bot 3, in the order of the game's ranking.
+        Assert.Equal(3, g.player.rankWon);
+        Assert.Equal(new[] { 1, 2, 4 }, new[] { 5, 4, 3 }.Select(n => g.getCarNamed("Bot " + n).rankWon));
+        Assert.Matches(@"#1\. Bot 5:[\s\S]*#2\. Bot 4:[\s\S]*#3\. Guest:[\s\S]*#4\. Bot 3:", Screen(runner, log));
 
         runner.Execute("press << Lobby");
         runner.Execute("frames 3");
         Assert.Equal("Splash", Application.loadedLevelName);
         Assert.Null(PhotonNetwork.room);
         Assert.Contains("[Create BioDome]", Screen(runner, log));
+
+        // Back to the career: New Game and the garage's Start run the offline race.
+        foreach (var step in new[] { "axis Vertical 0", "release LeftShift", "frames 40", "type Canvas/NamePanel/Name Ion", "type Canvas/NamePanel/Nick Ionut",
+            "click Canvas/NamePanel/Ok", "frames 40", "click Canvas/MainPanel/NewGame", "frames 5", "click Canvas/Garage/Start", "frames 5" })
+            runner.Execute(step);
+        Assert.Equal("BioDome", Application.loadedLevelName);
+        Assert.True(GameObject.Find("dbcarpos"));
+        Assert.Equal("race", Object.FindObjectOfType<Game>().mode);
         Assert.Equal(0, Host.ErrorCount);
     }
 

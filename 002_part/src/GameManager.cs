@@ -171,6 +171,7 @@ public class GameManager : Photon.MonoBehaviour
 	public void LeaveRoom()
 	{
 		PhotonNetwork.LeaveRoom();
+		MainMenu.pRoomName = null;
 		Application.LoadLevel("Splash");
 	}
 

@@ -34,16 +34,23 @@ public class UndergroundTests
         Assert.NotEqual(new Vector3(0, 1.6f, 0), head.localPosition);
         Assert.True(Vector3.Distance(head.position, g.cam.transform.position) < 0.01f);
 
+        // A mouse moved left and up for 10 frames, then at rest: the body stays turned left, the head up, and he walks that way.
         runner.Execute("axis Vertical 0");
-        runner.Execute("axis \"Mouse X\" 5");
-        runner.Execute("axis \"Mouse Y\" 2");
+        runner.Execute("axis \"Mouse X\" -0.2");
+        runner.Execute("axis \"Mouse Y\" 0.2");
+        runner.Execute("frames 10");
+        runner.Execute("axis \"Mouse X\" 0");
+        runner.Execute("axis \"Mouse Y\" 0");
         runner.Execute("frames 30");
-        Assert.InRange(body.eulerAngles.y, 30f, 60f);
-        Assert.InRange(head.localEulerAngles.x, 300f, 350f);
+        Assert.Equal(330f, body.eulerAngles.y, 1);
+        Assert.Equal(330f, head.localEulerAngles.x, 1);
         Assert.Equal(0f, head.localEulerAngles.y, 1);
+        Vector3 from = body.position;
+        runner.Execute("axis Vertical 1");
+        runner.Execute("frames 20");
+        Assert.Equal(330f, Quaternion.LookRotation(body.position - from).eulerAngles.y, 1);
 
         GameObject.Find("EnableHelper").SetActive(false);
-        runner.Execute("axis Vertical 1");
         runner.Execute("frames 20");
         float z = body.position.z;
         runner.Execute("frames 20");
@@ -64,6 +71,8 @@ public class UndergroundTests
         runner.Execute("frames 7");
         runner.Execute("release Mouse0");
         Assert.Equal("mgFire", mg.audio.clip.name);
+        var head = g.player.transform.Find("Head");
+        Assert.InRange(head.localEulerAngles.x, 359f, 359.9f); // the shots kick the view up
         Press(runner, "Mouse1");
         Assert.True(mg.aimed);
         Assert.InRange(CarCam.coolCam.fieldOfView, 25f, 30f);
@@ -71,6 +80,7 @@ public class UndergroundTests
         Press(runner, "R", 55);
         Assert.False(mg.aimed);
         Assert.Contains("30 | 38", Screen(runner, log));
+        Assert.Equal(0f, head.localRotation.x, 3); // and it eased back
 
         Press(runner, "G");
         Assert.True(g.player.transform.Find("Head/Flashlight").light.enabled);
@@ -83,9 +93,11 @@ public class UndergroundTests
         Press(runner, "Mouse0");
         Assert.Equal("knife", Weapon(g, "Knife").audio.clip.name);
 
-        // A grenade a few steps ahead (a look down; the mouse axis held tilts the weapon down too): its blast hurts, the screen flashes red and the health shows it.
-        runner.Execute("axis \"Mouse Y\" -2");
-        runner.Execute("frames 30");
+        // A grenade a few steps ahead (a look 18 degrees down): its blast hurts, the screen flashes red and the health shows it.
+        runner.Execute("axis \"Mouse Y\" -0.12");
+        runner.Execute("frames 10");
+        runner.Execute("axis \"Mouse Y\" 0");
+        runner.Execute("frames 20");
         Press(runner, "Alpha2");
         Press(runner, "Mouse0", 10);
         Assert.Equal(2, launcher.grenadeLauncher.ammoCount);

@@ -1,8 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The on-foot player's mouse look: MouseLook kept to the axes it is set to (the body turns with
-/// MouseX, the head nods with MouseY), with a shot's recoil kicking the view up and easing back.
+/// The on-foot player's mouse look, on MouseLook's limits and sensitivities: the body turns with
+/// MouseX, the head nods with MouseY (within minimumY..maximumY), each by the axis, the mouse's
+/// motion in this frame, times its sensitivity, and the turn holds while the mouse rests. A shot's
+/// recoil kicks the view up and eases back.
 /// </summary>
 public class FPSMouseLook : MouseLook
 {
@@ -10,6 +12,7 @@ public class FPSMouseLook : MouseLook
 	public new RotationAxes axes = RotationAxes.MouseXAndY;
 	public float recoilReturn = 5;
 	float recoil;
+	float turn, nod;
 
 	public void Recoil(float amount)
 	{
@@ -18,13 +21,9 @@ public class FPSMouseLook : MouseLook
 
 	public override void Update()
 	{
-		base.Update();
-		// MouseLook turns about up, then about left: Euler y, then x. Only the chosen one stays.
-		Vector3 look = (Quaternion.Inverse(originalRotation) * transform.localRotation).eulerAngles;
-		if (axes == RotationAxes.MouseX) look.x = 0;
-		else if (axes == RotationAxes.MouseY) look.y = 0;
-		look.x -= recoil;
+		if (axes != RotationAxes.MouseY) turn = ClampAngle(turn + Input.GetAxis("Mouse X") * sensitivityX, minimumX, maximumX);
+		if (axes != RotationAxes.MouseX) nod = ClampAngle(nod + Input.GetAxis("Mouse Y") * sensitivityY, minimumY, maximumY);
+		transform.localRotation = originalRotation * Quaternion.AngleAxis(turn, Vector3.up) * Quaternion.AngleAxis(nod + recoil, Vector3.left);
 		recoil = Mathf.Lerp(recoil, 0, Time.deltaTime * recoilReturn);
-		transform.localRotation = originalRotation * Quaternion.Euler(look);
 	}
 }

@@ -9,10 +9,10 @@ public class ArenaTests
     static Flag Flag(string team) { return GameObject.Find("flag-" + team).GetComponent<Flag>(); }
 
     [Fact]
-    public void ARoundTimesOutWithItsResultAndTheNextRoundBeginsWithStatsReset()
+    public void ARoundTimesOutWithItsResultAndXPAndTheNextRoundBeginsWithStatsReset()
     {
         double totalTime = Game.totalTime;
-        Game.totalTime = 2;
+        Game.totalTime = 12;
         try
         {
             var log = new StringWriter();
@@ -23,23 +23,34 @@ public class ArenaTests
             Assert.Equal("red", g.player.teamName);
             Assert.Equal(GameObject.Find("spawnPos_red").transform.position.z, g.player.transform.position.z, 1);
             Assert.Equal("battle", g.mode);
-            Assert.Equal("00:01", g.clockTxt.text);
-            g.teamBlueKills = 1;
+            Assert.Equal("00:11", g.clockTxt.text);
 
-            runner.Execute("frames 100");
+            // Round 1: a capture, its XP added to the honor points when the round ends.
+            int honor = phpLogin.honorPoints;
+            foreach (var step in new[] { "axis Vertical 1", "frames 155", "axis Vertical -1", "frames 400", "axis Vertical 0" })
+                runner.Execute(step);
+            Assert.Equal(1, g.teamRedFlags);
+            int xp = Mathf.FloorToInt(g.player.xpEarned * Game.xpCoef);
+            Assert.True(xp > 0);
+            runner.Execute("frames 50");
             Assert.Equal("resetBattle", g.mode);
             Assert.Equal("00:00", g.clockTxt.text);
-            Assert.True(GameObject.Find("BaseTeam-blue/Fireworks/ps1"));
+            Assert.True(GameObject.Find("BaseTeam-red/Fireworks/ps1"));
             string results = Screen(runner, log);
-            Assert.Contains("BLUE Won most Kills! (x2 XP)", results);
+            Assert.Contains("Team RED Wins! (x2 XP)", results);
             Assert.Contains("\n10\n", results);
+            Assert.Equal(honor + xp, phpLogin.honorPoints);
 
+            // Round 2, with nothing: the stats start at 0 and the honor points stay.
             runner.Execute("frames 505");
             Assert.Equal("battle", g.mode);
-            Assert.Equal(0, g.teamBlueKills);
-            Assert.False(GameObject.Find("BaseTeam-blue/Fireworks/ps1"));
-            Assert.Equal("Kills: 0", g.cam.transform.Find("StatsBlueTeam/Kills").GetComponent<TextMesh>().text);
-            Assert.Equal("00:01", g.clockTxt.text);
+            Assert.Equal(0, g.teamRedFlags);
+            Assert.False(GameObject.Find("BaseTeam-red/Fireworks/ps1"));
+            Assert.Equal("Flags: 0", g.cam.transform.Find("StatsRedTeam/Flags").GetComponent<TextMesh>().text);
+            Assert.Equal("00:11", g.clockTxt.text);
+            runner.Execute("frames 600");
+            Assert.Equal("resetBattle", g.mode);
+            Assert.Equal(honor + xp, phpLogin.honorPoints);
             Assert.Equal(0, Host.ErrorCount);
         }
         finally { Game.totalTime = totalTime; }

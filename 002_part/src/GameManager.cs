@@ -190,6 +190,7 @@ public class GameManager : Photon.MonoBehaviour
 
 	public void resetMyProps()
 	{
+		if (g.player != null) g.player.xpEarned = 0;
 		setMyCustomProp("xpEarned", "0");
 		setMyCustomProp("killsWon", "0");
 		setMyCustomProp("flagsWon", "0");

@@ -132,7 +132,7 @@ public class BackendTests : IDisposable
         runner.Execute("frames 60");
         Assert.True(hackOff.reported);
         string report = backend.WaitFor("report 1: type=Speeding login= nickname=Guest level=0 reportSpeed=");
-        Assert.EndsWith(" reportLogin= reportLevel=0 reportXP=0 game=MartianWars room=Room7 reportUpgrades=0.0.0.0.0.0.0. reportNickname=Guest", report);
+        Assert.EndsWith(" reportLogin= reportLevel=0 reportXP=0 game=" + Game.title + " room=Room7 reportUpgrades=0.0.0.0.0.0.0. reportNickname=Guest", report);
         Assert.Equal(0, Host.ErrorCount);
     }
 }

@@ -43,7 +43,7 @@ public class MenuRuleTests
         Assert.Throws<Exception>(() => back.getValueAsInt("t"));
 
         Assert.Equal("Save dose not exist!", Assert.Throws<Exception>(() => new SaveFile("missing", false)).Message);
-        File.WriteAllText(Path.Combine(Application.persistentDataPath, "ROADRAGE", "round.sav"), "not a save");
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, save.SoftName, "round.sav"), "not a save");
         Assert.ThrowsAny<Exception>(() => new SaveFile("round", false));
     }
 

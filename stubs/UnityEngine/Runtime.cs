@@ -269,7 +269,9 @@ namespace UnityEngine
         }
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
         internal void WaitDone() { try { task.Wait(TimeSpan.FromSeconds(25)); } catch (Exception) { } }
-        public bool isDone { get { return task.IsCompleted; } }
+        readonly int startFrame = Time.frameCount;
+        // As in Unity, a download is not done in the frame in which it starts.
+        public bool isDone { get { return task.IsCompleted && Time.frameCount > startFrame; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { WaitDone(); return err; } }
         public string text { get { WaitDone(); return Encoding.UTF8.GetString(body ?? new byte[0]); } }

@@ -82,6 +82,20 @@ public class BackendTests : IDisposable
     }
 
     [Fact]
+    public void AGuestIsSignedInToTheAccountTheBackendKeepsForHim()
+    {
+        backend.Post("playerLogin2.php", "hash", phpLogin.hash, "formLogin", "Guest", "formPassword", "Guest", "guiMode", "newAccount");
+        var runner = BioDomeTests.Load("Splash", new StringWriter());
+        foreach (var step in new[] { "frames 5", "press Play as Guest", "frames 600" })
+            runner.Execute(step);
+        Assert.Equal("Guest", phpLogin.loggedWithIP);
+        Assert.Equal("Guest", Game.login);
+        Assert.True(phpLogin.logged);
+        Assert.False(phpLogin.isGuest);
+        backend.WaitFor("getRank.php: 1");
+    }
+
+    [Fact]
     public void WithNoBackendTheLoginCannotConnect()
     {
         Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Backend.FreePort());

@@ -15,7 +15,7 @@ public class BioDomeTests
         Game.dbNetOff = false;
         MainMenu.pRoomName = null;
         phpLogin.logged = phpLogin.isGuest = phpLogin.lockForms = false;
-        phpLogin.formLogin = phpLogin.formPassword = ChatVik.myMessagesTxt = PhotonNetwork.playerName = "";
+        phpLogin.formLogin = phpLogin.formPassword = phpLogin.loggedWithIP = ChatVik.myMessagesTxt = PhotonNetwork.playerName = "";
         var runner = new Runner(log);
         runner.Start(level);
         return runner;

@@ -79,6 +79,7 @@ public class ChatVik : Photon.MonoBehaviour{
 		if(www.error!=null || www.text.Equals("dberror")) {
 			print (www.error+"\n(Sorry)\n Cannot connect at this time.\nPlease try again later."); 
 			messagesTxt = "Cannot Connect"; 
+			www.Dispose(); 
 		} else {
 			string newTxt = Regex.Replace(www.text, "~", "\n\n"); 
 			if(newTxt!=messagesTxt) { 
@@ -94,6 +95,7 @@ public class ChatVik : Photon.MonoBehaviour{
 		if (++numSentSinceUpdate >= 3) {
 			messagesTxt += "\n\n[MESSAGE BLOCKED]";
 			messagesTxt += "\n\nYou are sending too many messages!";
+			myMessagesTxt = myMessagesTxt.Substring(0, myMessagesTxt.LastIndexOf('~'));
 			scrollPos = new Vector2(0, 999999);
 			yield return true;
 			yield break;
@@ -113,6 +115,7 @@ public class ChatVik : Photon.MonoBehaviour{
 		} else {
 			myMessagesTxt = string.Empty; 
 		}
+		www.Dispose(); 
 		StartCoroutine(getLobbyChat());   
 		yield return true; 
 	}

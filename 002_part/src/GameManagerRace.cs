@@ -317,7 +317,7 @@ public class GameManagerRace : GameManager
 		// Countdown is 30s with other players to wait for, 6s when alone; this overrides the value
 		// stored in room props at creation.
 		Game.totalTimeRaceCountdown = 30;
-		if (PhotonNetwork.countOfPlayers <= 1)
+		if (PhotonNetwork.playerList.Length <= 1)
 			Game.totalTimeRaceCountdown = 6;
 		
 		StartCoroutine(g.setMode("countdown"));
@@ -396,9 +396,9 @@ public class GameManagerRace : GameManager
 			
 			if (g.curTimeLeft < 1)
 			{				
-                // Only the master (or single player) starts on time; other clients wait until 2
-                // more seconds pass (curTimeLeft below -1) so they do not start ahead of the
-                // master's clock.
+                // Only the master (or single player) starts on time; its startRace starts the other
+                // clients (RPCstartRace), and one that is already more than 1 s past the start
+                // (curTimeLeft below -1) starts itself.
                 if (Game.isSinglePlayer || PhotonNetwork.isMasterClient || g.curTimeLeft<-1)
                                         g.player.gameObject.SendMessage("startRace");
                 //set the race mode to RUNNING, after instructions from masterPlayer

@@ -632,6 +632,7 @@ public class NetCar : Photon.MonoBehaviour
     void RPCshowFireAim(string carFiring_Name, Vector3 _aimPos){
 
     	Car carFiring=g.getCarNamed(carFiring_Name);
+    	if(!carFiring){ return; }
     	
     	float distToCam=carFiring.distToCam;
     	
@@ -701,6 +702,7 @@ public class NetCar : Photon.MonoBehaviour
     [RPC]
     void RPCselfDestruct(string carName, string msg){
   
+  		if(g.getCarNamed(carName)==null){ return; }
   		msg=g.getCarNamed(carName).nickname+" "+msg;
 		if(g.mode=="battle" || g.mode=="race"){
     		g.inform(msg,1);
@@ -835,6 +837,7 @@ public class NetCar : Photon.MonoBehaviour
 		}
     	
     	killerCar.killsWon++;
+    	if(!killedCar){ return; }
     	
     	int xpEarned=10; 
 

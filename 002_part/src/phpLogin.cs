@@ -228,7 +228,7 @@ public class phpLogin : MonoBehaviour
 	
 	IEnumerator Login() 
 	{
-		if( logged )
+		if( logged && !isGuest && loggedWithIP.Length == 0 )
 		{
 			yield return true;
 			yield break;
@@ -269,6 +269,7 @@ public class phpLogin : MonoBehaviour
 		{		
 			print("www.error:"+www.error);
 			formText = "Cannot Connect! (Sorry)\n"+"Email support at: support@games.example\n";
+			www.Dispose();
 		} else 
 		{
 			if( readSavedPlayerData(www.text) )
@@ -301,6 +302,7 @@ public class phpLogin : MonoBehaviour
 							logged = false;
 							loggedWithIP = "";
 							lockForms = true;
+							www.Dispose();
 							yield return false;
 							yield break;
 						} else
@@ -318,11 +320,13 @@ public class phpLogin : MonoBehaviour
 					updateXPstats();
 
 					StartCoroutine(savePlayerCountryCode());
+					www.Dispose();
 					yield return true;
 					yield break;
 				} else
 				{
 					formText = "PROBLEM!\nYou are already logged in!\nIf this seems to be an error, contact:\nsupport@games.example";
+					www.Dispose();
 					yield return false;
 					yield break;
 				}
@@ -337,6 +341,7 @@ public class phpLogin : MonoBehaviour
 						logged = false;
 						loggedWithIP = "";
 						lockForms = true;
+						www.Dispose();
 						yield return false;
 						yield break;
 				case "missingLoginOrPass":
@@ -495,6 +500,7 @@ public class phpLogin : MonoBehaviour
 		if (www.error != null || www.text.Equals("dberror")) 
 		{
 			print(www.error);
+			www.Dispose();
 		} else 
 		{
 			string webdata = www.text;
@@ -629,6 +635,7 @@ public class phpLogin : MonoBehaviour
 		{
 			print ("countryCode DB ERROR:"+www.error+":"+www.text);
 		}
+		www.Dispose();
 		yield return true;
 	}
 

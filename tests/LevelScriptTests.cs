@@ -113,6 +113,18 @@ public class LevelScriptTests : IDisposable
         var driver = UnityEngine.Object.FindObjectOfType<Game>().player.transform.Find("male");
         Assert.Equal(top, driver.Find("top").renderer.material.name);
         Assert.True(driver.animation.IsPlaying("drive"));
+
+        // A car with no NetCar (a bot) gets its driver from the local parts, and the player's config stays.
+        var fabs = new GameObject("Fabs");
+        fabs.AddComponent<MaterialPack>().materials = new[] { new Material((Material)null) { name = "male_top-1_blue" } };
+        var male = new GameObject("male").transform;
+        male.parent = fabs.transform;
+        new GameObject("top-1", typeof(MeshRenderer)).transform.parent = male;
+        var avatar = new GameObject("BotAvatar").AddComponent<MTAvatar>();
+        avatar.allFabs = fabs;
+        avatar.createCharacterLocal("male|top|male_top-1_blue");
+        Assert.Equal("male_top-1_blue", avatar.transform.Find("Fabs(Clone)/male/top-1").renderer.material.name);
+        Assert.Equal(config, PlayerPrefs.GetString(MTAvatar.prefName));
     }
 
     [Fact]

@@ -33,6 +33,7 @@ public class MenuRuleTests
         save.addFlag("f", 1.5f);
         save.addFlag("i", 42);
         save.addFlag("t", "Ion");
+        save.addFlag("<nick>", "Ion & <Ana>");
         save.write();
         var back = new SaveFile("round", false);
         Assert.True(back.getValueAsBoolean("b"));
@@ -40,7 +41,9 @@ public class MenuRuleTests
         Assert.Equal(1.5f, back.getValueAsFloat("f"));
         Assert.Equal(42, back.getValueAsInt("i"));
         Assert.Equal("Ion", back.getValueAsText("t"));
+        Assert.Equal("Ion & <Ana>", back.getValueAsText("<nick>"));
         Assert.Throws<Exception>(() => back.getValueAsInt("t"));
+        Assert.Throws<Exception>(() => back.setFlag("i", "42"));
 
         Assert.Equal("Save dose not exist!", Assert.Throws<Exception>(() => new SaveFile("missing", false)).Message);
         File.WriteAllText(Path.Combine(Application.persistentDataPath, save.SoftName, "round.sav"), "not a save");

@@ -152,6 +152,16 @@ public class MenuTests
         r.Execute("frames 2");
         r.Execute("click InGameCanvas/MessageBox/Yes");
         Assert.Equal(123, new SaveFile("slot2", false).getValueAsInt("money"));
+        // A handler that opens the next box and subscribes to it gets that box's answer.
+        var box = MessageBoxPanel.getInstance();
+        int answer = -1;
+        box.OnClick += b => { box.OnClick += a => answer = a; box.Init("OK?", MessageBoxPanel.MessageBoxButtons.OK, Find<SavePanel>("InGameCanvas/InGame/SavePanel")); };
+        r.Execute("click InGameCanvas/InGame/PausePanel/Save");
+        r.Execute("frames 2");
+        r.Execute("click InGameCanvas/InGame/SavePanel/Slot2");
+        r.Execute("click InGameCanvas/MessageBox/No");
+        r.Execute("click InGameCanvas/MessageBox/Ok");
+        Assert.Equal((int)DialogResult.OK, answer);
 
         r = Menu(data);
         Assert.True(Find<Button>("Canvas/MainPanel/Continue").interactable);

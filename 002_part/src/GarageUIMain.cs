@@ -64,6 +64,14 @@ public class GarageUIMain : MonoBehaviour
         nextButton.onClick.AddListener(() => InteropEventDispatcher.getInstance().dispatchCarSelectionChangedEvent(1));
     }
 
+    // The dispatcher outlives the garage, so its handlers go with the garage.
+    void OnDestroy()
+    {
+        InteropEventDispatcher.getInstance().UpgradeLevelChangeEvent -= renderUpgradeChange;
+        InteropEventDispatcher.getInstance().MoneyChangedEvent -= moneyChanged;
+        InteropEventDispatcher.getInstance().CarPriceChangedEvent -= carPriceChanged;
+    }
+
     /// <summary>
     /// For example, the text "1500$" splits at "$" into "1500".
     /// </summary>

@@ -14,6 +14,8 @@ public class InGamePanel : MenuPanelBase
     public Button pauseButton;
 
     public MenuPanelBase pausePanel, mainPanel, savePanel;
+
+    private InteropEventDispatcher.SingleIntDelegate savedToSlot;
 		
 	public void Start ()
     {
@@ -28,8 +30,15 @@ public class InGamePanel : MenuPanelBase
 
         (pausePanel as PausePanel).saveBtn.onClick.AddListener(openSavePanel);
         // Returning to the pause panel after any save keeps the save panel from staying open.
-        InteropEventDispatcher.getInstance().SaveToSlotEvent += (index) => closeSavePanel();
+        savedToSlot = (index) => closeSavePanel();
+        InteropEventDispatcher.getInstance().SaveToSlotEvent += savedToSlot;
 	}
+
+    void OnDestroy()
+    {
+        InteropEventDispatcher.getInstance().ProcEvent -= new InteropEventDispatcher.ProcEventDelegate(valueChanged);
+        InteropEventDispatcher.getInstance().SaveToSlotEvent -= savedToSlot;
+    }
 
     private void openSavePanel()
     {
@@ -37,6 +46,7 @@ public class InGamePanel : MenuPanelBase
         savePanel.gameObject.SetActive(true);
         savePanel.Init();
 
+        (savePanel as SavePanel).backButton.onClick.RemoveListener(closeSavePanel);
         (savePanel as SavePanel).backButton.onClick.AddListener(closeSavePanel);
     }
 

@@ -76,7 +76,7 @@ public class MTAvatar : MonoBehaviour {
 	//MP
 	public void createCharacterLocal(string config) {
 		// Only the player's own config is written to prefs.
-		if(netCar.car.isPlayer) {
+		if(netCar != null && netCar.car.isPlayer) {
 			PlayerPrefs.SetString(prefName, config);
 		}
 		

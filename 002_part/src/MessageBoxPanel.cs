@@ -85,17 +85,19 @@ public class MessageBoxPanel : MenuPanelBase
             // The requester is shown again before the handlers run.
             this.gameObject.SetActive(false);
             requester.gameObject.SetActive(true);
+            // A handler may open the next message box and subscribe to it: those listeners go to a
+            // new list and stay.
+            List<MessageBoxClickedDelegate> clicked = listeners;
+            listeners = new List<MessageBoxClickedDelegate>();
             RealOnClick(button);
             
-            //remove all the listeners so they are not summed for the next message box shown
-            foreach (MessageBoxClickedDelegate listener in listeners)
+            //remove the listeners of this box so they are not summed for the next message box shown
+            foreach (MessageBoxClickedDelegate listener in clicked)
             {
                 // Only the event is changed inside the loop; the list being iterated is not
                 // modified.
                 RealOnClick -= listener;
             }
-            
-           listeners = new List<MessageBoxClickedDelegate>();
         }
     }
 

@@ -230,7 +230,7 @@ public class SaveFile
         {
             Flag curFlag = flags[i];
             buffer += "    <flag>\r\n";
-            buffer += "        <name>" + curFlag.flagName + "</name>\r\n";
+            buffer += "        <name>" + System.Security.SecurityElement.Escape(curFlag.flagName) + "</name>\r\n";
             // The type is stored as the enum's number, not its name.
             buffer += "        <type>" + (int)curFlag.type + "</type>\r\n";
             switch (curFlag.type)
@@ -252,7 +252,7 @@ public class SaveFile
                     buffer += "        <value>" + "<x>" + curFlag.x + "</x>" + "<y>" + curFlag.y + "</y>" + "<z>" + curFlag.z + "</z>" + "</value>\r\n";
                     break;
                 case FlagType.text:
-                    buffer += "        <value>" + curFlag.text + "</value>\r\n";
+                    buffer += "        <value>" + System.Security.SecurityElement.Escape(curFlag.text) + "</value>\r\n";
                     break;
                 case FlagType.integer:
                     // The indentation is different here, but it has no effect because values are
@@ -288,7 +288,7 @@ public class SaveFile
             Directory.CreateDirectory(Application.persistentDataPath + "/" + SoftName);
         }        
 
-        StreamWriter sw = new StreamWriter(Application.persistentDataPath + "/" + SoftName + "/" + name + ".sav");
+        using StreamWriter sw = new StreamWriter(Application.persistentDataPath + "/" + SoftName + "/" + name + ".sav");
         sw.Write(buffer);
         sw.Flush();
         sw.Close();
@@ -315,7 +315,7 @@ public class SaveFile
         {
             throw new System.Exception("Save dose not exist!");
         }
-        TextReader tr = new StreamReader(Application.persistentDataPath + "/" + SoftName + "/" + fName + ".sav");
+        using TextReader tr = new StreamReader(Application.persistentDataPath + "/" + SoftName + "/" + fName + ".sav");
 
 
 
@@ -556,7 +556,7 @@ public class SaveFile
         Flag newFlag = new Flag(name, FlagType.vector);
 
         //is it same type?
-        if (newFlag.type != FlagType.vector)
+        if (flags[index].type != FlagType.vector)
         {
             throw new System.Exception("Wrong flag type");
         }
@@ -592,7 +592,7 @@ public class SaveFile
         Flag newFlag = new Flag(name, FlagType.floatingPoint);
 
         //is it same type?
-        if (newFlag.type != FlagType.floatingPoint)
+        if (flags[index].type != FlagType.floatingPoint)
         {
             throw new System.Exception("Wrong flag type");
         }
@@ -624,7 +624,7 @@ public class SaveFile
         Flag newFlag = new Flag(name, FlagType.boolean);
 
         //is it same type?
-        if (newFlag.type != FlagType.boolean)
+        if (flags[index].type != FlagType.boolean)
         {
             throw new System.Exception("Wrong flag type");
         }
@@ -656,7 +656,7 @@ public class SaveFile
         Flag newFlag = new Flag(name, FlagType.text);
 
         //is it same type?
-        if (newFlag.type != FlagType.text)
+        if (flags[index].type != FlagType.text)
         {
             throw new System.Exception("Wrong flag type");
         }
@@ -687,7 +687,7 @@ public class SaveFile
         Flag newFlag = new Flag(name, FlagType.integer);
 
         //is it same type?
-        if (newFlag.type != FlagType.integer)
+        if (flags[index].type != FlagType.integer)
         {
             throw new System.Exception("Wrong flag type");
         }
@@ -780,11 +780,12 @@ public class SaveFile
             throw new ArgumentNullException
                ("The string which needs to be encrypted can not be null.");
         }
-        DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
-        MemoryStream memoryStream = new MemoryStream();
-        CryptoStream cryptoStream = new CryptoStream(memoryStream,
-            cryptoProvider.CreateEncryptor(bytes, bytes), CryptoStreamMode.Write);
-        StreamWriter writer = new StreamWriter(cryptoStream);
+        using DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
+        using ICryptoTransform encryptor = cryptoProvider.CreateEncryptor(bytes, bytes);
+        using MemoryStream memoryStream = new MemoryStream();
+        using CryptoStream cryptoStream = new CryptoStream(memoryStream,
+            encryptor, CryptoStreamMode.Write);
+        using StreamWriter writer = new StreamWriter(cryptoStream);
         writer.Write(originalString);
         writer.Flush();
         // The writer is flushed first so all the text reaches the crypto stream before
@@ -804,12 +805,13 @@ public class SaveFile
             throw new ArgumentNullException
                ("The string which needs to be decrypted can not be null.");
         }
-        DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
-        MemoryStream memoryStream = new MemoryStream
+        using DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
+        using ICryptoTransform decryptor = cryptoProvider.CreateDecryptor(bytes, bytes);
+        using MemoryStream memoryStream = new MemoryStream
                 (Convert.FromBase64String(cryptedString));
-        CryptoStream cryptoStream = new CryptoStream(memoryStream,
-            cryptoProvider.CreateDecryptor(bytes, bytes), CryptoStreamMode.Read);
-        StreamReader reader = new StreamReader(cryptoStream);
+        using CryptoStream cryptoStream = new CryptoStream(memoryStream,
+            decryptor, CryptoStreamMode.Read);
+        using StreamReader reader = new StreamReader(cryptoStream);
         // Reading decrypts and checks the padding; a wrong key or damaged data throws a
         // CryptographicException here.
         return reader.ReadToEnd();
@@ -829,26 +831,26 @@ public class SaveFile
 
        foreach (Flag flag in flags) //go trough all flags
        {
-           dump += "/rFlag #" + count.ToString() + " (" + flag.flagName + ")"; // first information about this flag, which number, and its name
+           dump += "\r\nFlag #" + count.ToString() + " (" + flag.flagName + ")"; // first information about this flag, which number, and its name
 
            switch (flag.type) // output different flags
            {
                case FlagType.boolean:
                    {
-                       dump += "/r" + "\t\t" + "Flag type: boolean, value: " + flag.swich.ToString();
+                       dump += "\r\n" + "\t\t" + "Flag type: boolean, value: " + flag.swich.ToString();
                        break;
                    }
 
                case FlagType.floatingPoint:
                    {
 
-                       dump += "/r" + "\t\t" + "Flag type: float, value: " + flag.val.ToString();
+                       dump += "\r\n" + "\t\t" + "Flag type: float, value: " + flag.val.ToString();
                        break;
                    }
 
                case FlagType.text:
                    {
-                       dump += "/r" + "\t\t" + "Flag type: string, value: " + flag.text;
+                       dump += "\r\n" + "\t\t" + "Flag type: string, value: " + flag.text;
                        break;
                    }
 
@@ -856,11 +858,17 @@ public class SaveFile
                    {
                        Vector3 temp;
                        temp = new Vector3(flag.x, flag.y, flag.z);
-                       dump += "/r" + "\t\t" + "Flag type: Vector3, value: " + temp.ToString();
+                       dump += "\r\n" + "\t\t" + "Flag type: Vector3, value: " + temp.ToString();
+                       break;
+                   }
+
+               case FlagType.integer:
+                   {
+                       dump += "\r\n" + "\t\t" + "Flag type: int, value: " + flag.intVal.ToString();
                        break;
                    }
            }
-           dump += "/rEnd flag #" + count.ToString() + " (" + flag.flagName + ")";
+           dump += "\r\nEnd flag #" + count.ToString() + " (" + flag.flagName + ")";
            count++;
        }
        return dump;

@@ -667,7 +667,7 @@ public static class Levels
         {
             var moon = Obj("Moon" + (x < 0 ? 1 : 2), null, new Vector3(x, 20, 0), typeof(Rigidbody), typeof(Planet)).GetComponent<Planet>();
             moon.rigidbody.useGravity = false;
-            moon.mass = 5e19;
+            moon.mass = 5e32;
             moon.initVel = new Vector3(0, 0, x * 0.05f);
         }
         Obj("Conveyor", null, new Vector3(-10, 0, 0), typeof(movePos)).GetComponent<movePos>().v = new Vector3(0, 0, 0.1f);

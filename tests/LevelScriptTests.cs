@@ -142,6 +142,8 @@ public class LevelScriptTests : IDisposable
         var flat = car.transform.position;
         flat.y = 0;
         Assert.True(flat.magnitude < 60f, "car at " + car.transform.position);
+        // The moons pull each other: the left one gains speed toward the right one.
+        Assert.InRange(GameObject.Find("Moon1").rigidbody.velocity.x, 1f, 1.3f);
         // The buoy is drawn down to the water surface.
         Assert.InRange(buoy.position.y, -1f, 1.5f);
         Assert.Equal(0, Host.ErrorCount);

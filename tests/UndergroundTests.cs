@@ -139,6 +139,7 @@ public class UndergroundTests
         Assert.True(Vector3.Distance(car.transform.position, g.player.transform.position) > 3);
 
         runner.Execute("frames 50");
+        Assert.InRange(g.player.transform.Find("Head").localPosition.y, 1.5f, 1.7f); // the camera stayed at his head through the fall
         float z = g.player.transform.position.z;
         Assert.Equal(0, g.player.transform.position.y, 2);
         runner.Execute("axis Vertical 1");
@@ -170,9 +171,18 @@ public class UndergroundTests
         Press(runner, "Alpha3", 20);
         Press(runner, "Mouse0", 10);
         Assert.False(bug);
-        var deadBug = GameObject.Find("DeadBug(Clone)");
-        if (deadBug) Assert.Equal(100, g.player.xpEarned);
-        else Assert.True(GameObject.Find("BugBlast(Clone)"));
+        // Every kill counts, as a ragdoll or in a blast: more bugs die until one blows up.
+        var bug2 = GameObject.Find("Bug2");
+        int kills = 1;
+        for (; kills < 40 && !GameObject.Find("BugBlast(Clone)"); kills++)
+        {
+            var next = (GameObject)Object.Instantiate(bug2);
+            runner.Execute("frames 1");
+            next.GetComponent<bmStatus>().bmApplyDamage(100, Vector3.zero);
+            runner.Execute("frames 1");
+        }
+        Assert.True(GameObject.Find("BugBlast(Clone)"));
+        Assert.Equal(100 * kills, g.player.xpEarned);
 
         // Grenades at the feet kill the soldier: the camera rises over his ragdoll until he revives at the spawn point.
         runner.Execute("axis \"Mouse Y\" -10");

@@ -75,7 +75,7 @@ public class CameraBob : MonoBehaviour
 		
 		float waveslice = 0f;
         float waveslice2 = 0f;
-        Vector3 cSharpConversion = Vector3.zero;
+        Vector3 cSharpConversion = midpoint;
 		
 		// The vertical sine runs at twice the horizontal frequency, and timer wraps at 2π.
 		waveslice   = Mathf.Sin(timer * 2);		

@@ -72,7 +72,7 @@ public class CarManager:MonoBehaviour {
 		}
 		Car player = getPlayerByViewID(_viewID); 
 		Car car = getCarByNetID(_carNetID); 
-		if(car!=null && car.isPickUp) { 
+		if(car!=null && car.isPickUp && player!=null) { 
 			car.insertPlayer(player); 
 			player.tf.GetComponent<CharacterController>().enabled = false; 
 			return true; 

@@ -7,6 +7,8 @@ public class MonsterTrigger : MonoBehaviour {
 	void Start() {
 		if (npcsToTrigger[0]) {
 			for (int i = 0; i < npcsToTrigger.Length; i++) {
+				if(npcsToTrigger[i] == null)
+					continue;
 				npcsToTrigger[i].SetActive(false);	
 			}
 		}

@@ -39,7 +39,7 @@ public class Planet : MonoBehaviour {
             Vector3 dirFrom1to2 = (obj.rb.position - rb.position).normalized;
             Vector3 force = dirFrom1to2*(float)m1m2r2;
 
-            rb.AddForce(force*Time.deltaTime);
+            rb.AddForce(force);
         }
     }
 }

@@ -68,7 +68,8 @@ public class TransitionPickup : MonoBehaviour {
 		//If we don't have the required level
 		if(cDisplayPrgLevelReqMsg > 0.0f) {
 			GUI.Label(new Rect((Screen.width/2)-64, (Screen.height/2)-100, 128, 64), prgLevelReqMsg);
-			cDisplayPrgLevelReqMsg-=Time.deltaTime;
+			if(Event.current.type == EventType.Repaint) //OnGUI runs for several events a frame
+				cDisplayPrgLevelReqMsg-=Time.deltaTime;
 		}
 		if(!isLoadingLevel)
 			return;

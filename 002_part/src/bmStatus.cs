@@ -54,6 +54,7 @@ public class bmStatus : MonoBehaviour
 
 		if(LifeTime > 0  && Time.time > starttime + LifeTime)
 		{
+			LifeTime = 0; // dies once, though the body goes only at the end of the frame
 			Dead();
 		}
 
@@ -121,6 +122,7 @@ public class bmStatus : MonoBehaviour
 	}
 	void ExplosionBody()
 	{
+		g.player.SendMessage("bugKill");
 		if(DeadbodyExplosion != null)
 		{
 			GameObject o = Instantiate(DeadbodyExplosion, Oldbody.transform.position, Oldbody.transform.rotation) as GameObject;
@@ -130,7 +132,6 @@ public class bmStatus : MonoBehaviour
 	}
 	void Dead()
 	{
-		// Only this death path sends bugKill to the player.
 		g.player.SendMessage("bugKill");
 		if(Hitsound.Length > 0)
 		{

@@ -60,8 +60,13 @@ public class ArenaTests
     public void TheEnemyFlagIsGrabbedDroppedByADeadCarrierAndCapturedAtTheOwnBase()
     {
         var log = new StringWriter();
-        Runner runner;
-        var g = Enter("Outpost", out runner, log);
+        var runner = Load("Splash", log);
+        foreach (var step in new[] { "frames 5", "press Play as Guest", "frames 3", "press Create Outpost", "frames 1" })
+            runner.Execute(step);
+        // This camera has no event camera for the capture's view of the base.
+        Camera.main.transform.Find("eventCam").name = "none";
+        runner.Execute("frames 4");
+        var g = Object.FindObjectOfType<Game>();
         Flag red = Flag("red"), blue = Flag("blue");
         Assert.Contains("(flag-blue)", Screen(runner, log));
         // The reset key works once 10 s of the game have gone.

@@ -51,17 +51,22 @@ public class LevelScriptTests : IDisposable
         var crates = GameObject.Find("Props").GetComponentsInChildren<Renderer>();
         var tower = GameObject.Find("City/Tower1");
         var cloth = UnityEngine.Object.FindObjectOfType<InteractiveCloth>();
+        // A grouping object with no renderer in the city, and a LOD switched off from the start.
+        new GameObject("Group").transform.parent = GameObject.Find("City").transform;
+        var off = new GameObject("Off").AddComponent<LOD>();
+        off.isEnabled = false;
+        off.enablePhysics(false);
         runner.Execute("frames 90");
         Assert.All(crates, r => Assert.True(r.enabled));
-        Assert.True(tower.activeSelf);
+        Assert.True(tower.renderer.enabled);
         Assert.True(cloth.enabled);
         runner.Execute("frames 30");
         Assert.All(crates, r => Assert.False(r.enabled));
-        Assert.False(tower.activeSelf);
+        Assert.False(tower.renderer.enabled);
         Assert.False(cloth.enabled);
         runner.Execute("frames 100");
         Assert.All(crates, r => Assert.True(r.enabled));
-        Assert.True(tower.activeSelf);
+        Assert.True(tower.renderer.enabled);
         Assert.True(cloth.enabled);
     }
 

@@ -43,6 +43,11 @@ public class MenuTests
         r.Execute("frames 3");
         Assert.Equal("Garage", Application.loadedLevelName);
         Assert.Equal("1000", Text("Canvas/Garage/Money"));
+        // A Game under a main camera with no CarCam sets up all the same.
+        Camera.main.tag = "Untagged";
+        new GameObject("Menu Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("Menu Game").AddComponent<Game>();
+        Assert.Equal(0, Host.ErrorCount);
     }
 
     [Fact]
@@ -74,6 +79,8 @@ public class MenuTests
     public void TheGarageBuysUpgradesAndCarsOnlyWithEnoughMoneyAndStartsTheRace()
     {
         var r = BioDomeTests.Load("Garage", new StringWriter());
+        // A garage with no Game: its camera follows nothing.
+        UnityEngine.Object.FindObjectOfType<Game>().gameObject.SetActive(false);
         r.Execute("frames 5");
         Assert.False(Shown("Canvas/Garage/Buy"));
         r.Execute("click Canvas/Garage/Upgrade1/Plus");
@@ -94,6 +101,7 @@ public class MenuTests
         r.Execute("click Canvas/Garage/Buy");
         Assert.Equal("460", Text("Canvas/Garage/Money"));
         Assert.True(Shown("Canvas/Garage/Start") && !Shown("Canvas/Garage/Buy"));
+        Assert.Equal(0, Host.ErrorCount);
         r.Execute("click Canvas/Garage/Start");
         r.Execute("frames 3");
         Assert.Equal("BioDome", Application.loadedLevelName);

@@ -41,6 +41,15 @@ public class OnlineTests
         Assert.True((double)PhotonNetwork.room.customProperties["startTimeRaceCountdown"] > 0);
         Assert.Null(PhotonNetwork.room.customProperties["startTime"]);
         Assert.Equal(0, Host.ErrorCount);
+
+        // A race level with no start marker starts the cars from the path's first point.
+        runner = Lobby(log);
+        runner.Execute("press Create BioDome");
+        runner.Execute("frames 1");
+        GameObject.Find("startpos").name = "none";
+        runner.Execute("frames 320");
+        Assert.Equal(5, GameObject.FindGameObjectsWithTag("Enemy").Length);
+        Assert.Equal(0, Host.ErrorCount);
     }
 
     [Fact]

@@ -144,6 +144,9 @@ public class UndergroundTests
         runner.Execute("axis Vertical 1");
         runner.Execute("frames 20");
         Assert.True(g.player.transform.position.z > z + 2);
+        // A pick-up car with no gun sets up too.
+        car.transform.Find("gun").name = "none";
+        Object.Instantiate(car);
         Assert.Equal(0, Host.ErrorCount);
     }
 

@@ -23,19 +23,23 @@ public class AudioStream : MonoBehaviour
 		filename = RuntimeServices.op_Addition("music_", Application.loadedLevelName);
 		WWW www = new WWW(RuntimeServices.op_Addition(RuntimeServices.op_Addition("http://quadaria.com/games/Bundles/", filename), ".unity3d"));
 		yield return www;
+		if (www.error != null)
+		{
+			yield break;
+		}
 		req = www.assetBundle.LoadAsync(filename, typeof(AudioClip));
 		yield return req;
-		// After the yield above the request is normally already done. These loops poll every 0.2 s
-		// and log.
+		// After the yield above the request is normally already done. This loop polls every 0.2 s
+		// and logs; a bundle without the clip logs and stops.
 		while (!((AsyncOperation)req).isDone)
 		{
 			print(((AsyncOperation)req).progress);
 			yield return new WaitForSeconds(0.2f);
 		}
-		while (!(req.asset != null))
+		if (!(req.asset != null))
 		{
 			print(req.asset);
-			yield return new WaitForSeconds(0.2f);
+			yield break;
 		}
 		print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition((object)src_audio, ":"), req), ":"), req.asset));
 		src_audio.clip = (AudioClip)req.asset;

@@ -328,7 +328,7 @@ public class Car : MonoBehaviour {
 		teamName = "neutral";
 		tf = transform;
         rb = (Rigidbody) GetComponent(typeof(Rigidbody));
-        gunTrans = tf.FindChild("gun").transform;
+        gunTrans = tf.FindChild("gun");
 		if (tf.FindChild("MTAvatar") != null)avatar = tf.FindChild("MTAvatar").gameObject;
 		inShowroom = (Application.loadedLevelName == "Garage" || Application.loadedLevelName == "Profile");
 		
@@ -895,7 +895,7 @@ public class Car : MonoBehaviour {
 			spawnPos = GameObject.Find("spawnPos_" + teamName).transform;
 		} else {
 			var firstpt = (Point) Game.paths.points[0];
-			startposT = GameObject.Find("startpos").transform;
+			startposT = GameObject.Find("startpos") ? GameObject.Find("startpos").transform : null;
 
 			if ((Transform) startposT != null) {
 				// The start marker is dropped to the height of the first path point.
@@ -1994,10 +1994,10 @@ public class Car : MonoBehaviour {
 					if (optimized) {
 						if (driver != null) {
 							if (headlightsEnabled && (Transform)tf.FindChild("HeadlightL")) {
-								((Transform)tf.FindChild("HeadlightL")).light.enabled = false;
+								((Transform)tf.FindChild("HeadlightL")).light.enabled = true;
                                 
 								if ((Transform)tf.FindChild("HeadlightR"))
-									((Transform)tf.FindChild("HeadlightR")).light.enabled = false;
+									((Transform)tf.FindChild("HeadlightR")).light.enabled = true;
 							}
 						}
 

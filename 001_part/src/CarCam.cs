@@ -118,7 +118,7 @@ public class CarCam : MonoBehaviour
 	{
 		// Only from the second physics tick after the capture, because winningBaseT is looked up
 		// on the first.
-		if(cFinishDelay < 2 || (Object)winningBaseT == (Object)null)
+		if(cFinishDelay < 2 || (Object)winningBaseT == (Object)null || (Object)eventCam == (Object)null)
 		{
 			return;
 		}
@@ -181,6 +181,8 @@ public class CarCam : MonoBehaviour
 
 	public virtual void Update()
 	{
+		if(!g)
+			return;
 		// In a loop the camera sits behind and above the car along its own up axis, at distance in
 		// each direction.
 		if((g.player != (Object)null) && g.player.insideLoop)
@@ -252,7 +254,7 @@ public class CarCam : MonoBehaviour
 		}
 		else
 		{
-			if(!isEnabled || !g.player)
+			if(!isEnabled || !g || !g.player)
 				return;
 			if(Game.arenaMode == "ctf")
 			{

@@ -563,15 +563,15 @@ public void Awake(){
 		player.isInCar= true;
 		print("1 player.isInCar="+player.isInCar);
 	}
-	if(cam.transform.FindChild("screen_finish")) screen_finish= cam.transform.FindChild("screen_finish").gameObject;
-	if(cam.transform.FindChild("screen_finish_completed")) screen_finish_completed= cam.transform.FindChild("screen_finish_completed").gameObject;
-	if(cam.transform.FindChild("txt_staticInfo")) txt_staticInfo= cam.transform.FindChild("txt_staticInfo").gameObject.GetComponent<TextMesh>();
-	if(cam.transform.FindChild("txt_rank")) txt_rank= cam.transform.FindChild("txt_rank").gameObject.GetComponent<TextMesh>();
+	if(cam && cam.transform.FindChild("screen_finish")) screen_finish= cam.transform.FindChild("screen_finish").gameObject;
+	if(cam && cam.transform.FindChild("screen_finish_completed")) screen_finish_completed= cam.transform.FindChild("screen_finish_completed").gameObject;
+	if(cam && cam.transform.FindChild("txt_staticInfo")) txt_staticInfo= cam.transform.FindChild("txt_staticInfo").gameObject.GetComponent<TextMesh>();
+	if(cam && cam.transform.FindChild("txt_rank")) txt_rank= cam.transform.FindChild("txt_rank").gameObject.GetComponent<TextMesh>();
 	if(GameObject.FindGameObjectWithTag("weaponCam")) {
 		weaponCam = GameObject.FindGameObjectWithTag("weaponCam").gameObject.GetComponent<Camera>();
 		print("weaponCam="+weaponCam);
 	}
-	if(!string.IsNullOrEmpty(multiplayerMode) && cam.transform.FindChild("StatsRedTeam")){
+	if(!string.IsNullOrEmpty(multiplayerMode) && cam && cam.transform.FindChild("StatsRedTeam")){
 		showChildren(cam.transform.FindChild("StatsRedTeam").gameObject, false);
 		showChildren(cam.transform.FindChild("StatsBlueTeam").gameObject, false);
 	}
@@ -759,12 +759,12 @@ public void createMarkers(){
 		Vector3 obsPos= curObs.transform.position;
 		obsPos.y+= 1;
 		curObs.transform.position= obsPos;
-		Quaternion obsRot= curObs.transform.rotation;
+		Vector3 obsRot= curObs.transform.eulerAngles;
 		obsRot.y= Random.Range(0, 360);
-		curObs.transform.rotation= obsRot;
-		obsRot= curObs.transform.rotation;
+		curObs.transform.eulerAngles= obsRot;
+		obsRot= curObs.transform.eulerAngles;
 		obsRot.z= 90;
-		curObs.transform.rotation= obsRot;
+		curObs.transform.eulerAngles= obsRot;
 	}
 	
 	//Place Finish Box
@@ -901,7 +901,7 @@ public void flagCaptured(Car winCar){
 		winCar.flagAttached.drop(true);
 		winCar.flagAttached= null;
 	}
-	print(winCar.nameID+" g.flagCaptured!!!");
+	if(winCar != null) print(winCar.nameID+" g.flagCaptured!!!");
 }
 public void dropAllFlags(){
 	if(player != null && player.flagAttached){
@@ -959,7 +959,7 @@ public IEnumerator setMode(string newMode){
 			gameActive = true;
 			Screen.showCursor= false;
 			showChildren(speedometer, true);
-			showChildren(clockTxt.gameObject, true);
+			if(clockTxt) showChildren(clockTxt.gameObject, true);
 			if(txt_rank) showChildren(txt_rank.gameObject, true);
 			if(cam.transform.Find("MGlogo")) cam.transform.Find("MGlogo").gameObject.active = false;
 			if(screen_title) showChildren(screen_title, false);

@@ -31,7 +31,7 @@ public class LOD : MonoBehaviour {
 	
 	// ==============================================================================================
 	
-	private List<Transform> hideModels;
+	private List<Transform> hideModels = new List<Transform>();
 	private Transform tf;
 	private Transform camTf;
 	

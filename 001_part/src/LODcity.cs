@@ -56,12 +56,12 @@ public class LODcity : MonoBehaviour
 					// gives 600.
 					if (!(Vector3.Distance(transform.position, camTf.position) <= (float)minDist + ((Component)transform).renderer.bounds.extents.magnitude * 8f))
 					{
-						((Component)((Component)transform).renderer).active = false;
+						((Component)transform).renderer.enabled = false;
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
 					else
 					{
-						((Component)((Component)transform).renderer).active = true;
+						((Component)transform).renderer.enabled = true;
 						UnityRuntimeServices.Update(enumerator, transform);
 					}
 				}
@@ -81,7 +81,10 @@ public class LODcity : MonoBehaviour
 			Transform transform = GameObject.FindGameObjectWithTag("city").transform;
 			for (int i = 0; i < transform.childCount; i++)
 			{
-				hideModels.push(transform.GetChild(i));
+				if ((bool)transform.GetChild(i).renderer)
+				{
+					hideModels.push(transform.GetChild(i));
+				}
 			}
 		}
 	}

@@ -75,8 +75,8 @@ public class Meshtrail : MonoBehaviour
 				last.tangent = curSkidMark.tangent;
 
 				// calculate the section's first left and right positions according to direction
-				last.posl = curSkidMark.pos + sideDir * markWidth * 0.50f;
-				last.posr = curSkidMark.pos - sideDir * markWidth * 0.50f;
+				last.posl = last.pos + sideDir * markWidth * 0.50f;
+				last.posr = last.pos - sideDir * markWidth * 0.50f;
 			}
 		}
 

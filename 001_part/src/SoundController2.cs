@@ -231,9 +231,9 @@ public class SoundController2 : MonoBehaviour
 			// of its level.
 			skidAudio.volume *= 0.9f;
 		}
-		// When a T clip is set, only its volume follows speed and the engine pitch logic below is
+		// When the T clip plays, only its volume follows speed and the engine pitch logic below is
 		// skipped.
-		if ((bool)T)
+		if ((bool)TankAudio)
 		{
 			TankAudio.volume = Mathf.Lerp(0f, TVolume, num2);
 			return;

@@ -97,6 +97,7 @@ public class StreamBundle : MonoBehaviour
 		else
 			url = "http://games.example/games/"+Game.title+"/Bundles/music_"+Application.loadedLevelName+".unity3d";
 		
+		if(download != null) download.Dispose();
 		download = WWW.LoadFromCacheOrDownload(url, 1);
 		yield return download;
 		
@@ -140,6 +141,7 @@ public class StreamBundle : MonoBehaviour
 			else {
 				print("Error="+download.error);
 				isActive = false;
+				return;
 			}
 		}
 		if(download == null) return;

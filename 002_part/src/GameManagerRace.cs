@@ -157,7 +157,7 @@ public class GameManagerRace : GameManager
 
         // Grid slot is the current player count, so the nth player to join takes slot n; counts
         // above 6 match no case and sit on the start marker.
-        g.player.tf.position = getStartPos(car.startposT, PhotonNetwork.playerList.Length);
+        g.player.tf.position = getStartPos(car.spawnPos, PhotonNetwork.playerList.Length);
 
         g.cam.target = g.player.rb;
 
@@ -260,7 +260,7 @@ public class GameManagerRace : GameManager
 
 			// Bots take grid slots after the human players; they are raised 6 units along up so
 			// they drop onto the track rather than spawn inside it.
-			carObj.transform.position = getStartPos(g.player.startposT,botCount+PhotonNetwork.playerList.Length);
+			carObj.transform.position = getStartPos(g.player.spawnPos,botCount+PhotonNetwork.playerList.Length);
 			carObj.transform.position += car.tf.up*6;
 
             Car bot = carObj.GetComponent<Car>();

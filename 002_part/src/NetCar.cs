@@ -702,14 +702,13 @@ public class NetCar : Photon.MonoBehaviour
     [RPC]
     void RPCselfDestruct(string carName, string msg){
   
-  		if(g.getCarNamed(carName)==null){ return; }
-  		msg=g.getCarNamed(carName).nickname+" "+msg;
+    	Car target=g.getCarNamed(carName);
+    	if(target==null){ return; }
+    	
+  		msg=target.nickname+" "+msg;
 		if(g.mode=="battle" || g.mode=="race"){
     		g.inform(msg,1);
 		}
-    	
-    	Car target=g.getCarNamed(carName);
-    	if(target==null){ return; }
     	
     	// give the player the level of the car that was killed: xpEarnedForDeath
     	if(g.player!=null && target.damageICaused>0){
